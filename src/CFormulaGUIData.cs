@@ -1,4 +1,4 @@
-class CFormulaGUIData
+partial class CFormulaGUIData
 {
 	unsafe public CRMOD_K_Formula_Opti* MyRun;
 	unsafe public CMF5p2* MyMF;
@@ -37,7 +37,7 @@ class CFormulaGUIData
 		CMF5p2* mf=(CMF5p2*)Module1.@new(405840u);
 		try
 		{
-			MyMF=mf!=null ? Module1.ConstructMF(mf) : null;
+			MyMF=mf!=null ? Module1.ConstructMagicFormula(mf) : null;
 		}
 		catch
 		{

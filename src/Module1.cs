@@ -114,6 +114,8 @@ internal partial class Module1
 
 	internal unsafe static void* lockHandle;
 
+	internal static object lockObject;
+
 	internal static int lockCount;
 
 	internal static __type_info_node __type_info_root_node;
@@ -1978,6 +1980,21 @@ internal partial class Module1
 		return result;
 	}
 
+	internal unsafe static double** ajq(CDiscreteFormula* formula, int rows, int cols, double value)
+	{
+		throw new NotImplementedException("issue 3: the discrete solver");
+	}
+
+	internal unsafe static void ajc(CDiscreteFormula* formula)
+	{
+		throw new NotImplementedException("issue 3: the discrete solver");
+	}
+
+	internal unsafe static void ajf(CDiscreteFormula* formula, double* X, double* Y)
+	{
+		throw new NotImplementedException("issue 3: the discrete solver");
+	}
+
 	internal static void InitializeGuiInfinity()
 	{
 		guiInfinity = double.PositiveInfinity;
@@ -1999,7 +2016,7 @@ internal partial class Module1
 	}
 
 	[STAThread]
-	internal static int main(string[] args)
+	internal static int Main(string[] args)
 	{
 		Application.EnableVisualStyles();
 		Application.SetCompatibleTextRenderingDefault(false);
@@ -2452,6 +2469,37 @@ internal partial class Module1
 		optimizerInfinityCopy = optimizerInfinity;
 	}
 
+	internal unsafe static CRMOD_K_Formula_Opti* ConstructFormulaOpti(CRMOD_K_Formula_Opti* optimizer)
+	{
+		// An empty run: no formulas, no arrays, the 201 parameter count, and the start
+		// directory as data path.
+		byte* field = (byte*)optimizer;
+		for (int i = 0; i < 10696; i++)
+		{
+			field[i] = 0;
+		}
+		optimizer->version = 201;
+		optimizer->Nmodelparameter = 33;
+		string path = System.IO.Directory.GetCurrentDirectory();
+		uint converted;
+		fixed (char* text = path)
+		{
+			wcstombs_s(&converted, optimizer->DataPath, 1024U, text, 1023U);
+		}
+		return optimizer;
+	}
+
+	/// <summary>
+	/// Hands the accepted parameters to the design the GUI shows.
+	/// </summary>
+	internal unsafe static void InitialFormula(double* accepted, double* design)
+	{
+		for (int i = 0; i < 150; i++)
+		{
+			design[i] = accepted[i];
+		}
+	}
+
 	internal unsafe static void DeleteFormulas(CRMOD_K_Formula_Opti* optimizer)
 	{
 		CContinusFormula* continuousFormula;
@@ -2610,6 +2658,72 @@ internal partial class Module1
 		catch (System.Exception ex)
 		{
 			Module1.ThrowNestedModuleLoadException(innerException, ex);
+		}
+	}
+
+	[SecurityCritical]
+	internal unsafe static void alo(k.LanguageSupport* support)
+	{
+		// The native and per-process stages: this module has no native code to set up.
+		initializedNative = k.Progress.State.Initialized;
+		initializedPerProcess = k.Progress.State.Initialized;
+	}
+
+	[SecurityCritical]
+	internal unsafe static void alp(k.LanguageSupport* support)
+	{
+		// The per-app-domain stage makes the domain's exit list.
+		initializedPerAppDomain = k.Progress.State.Started;
+		_initatexit_app_domain();
+		initializedPerAppDomain = k.Progress.State.Initialized;
+	}
+
+	[SecurityCritical]
+	internal unsafe static void _app_exit_callback()
+	{
+		if (__exit_list_size_app_domain == 0U)
+		{
+			return;
+		}
+		delegate*<void>* begin = (delegate*<void>*)DecodePointer(__onexitbegin_app_domain);
+		delegate*<void>* end = (delegate*<void>*)DecodePointer(__onexitend_app_domain);
+		if (begin != null)
+		{
+			// The entries run in reverse order of registration, four bytes apart as
+			// _atexit_helper stores them.
+			while ((byte*)end > (byte*)begin)
+			{
+				end = (delegate*<void>*)((byte*)end - 4);
+				delegate*<void> func = *end;
+				if (func != null)
+				{
+					func();
+				}
+			}
+			Marshal.FreeHGlobal(new IntPtr(begin));
+		}
+		__onexitbegin_app_domain = null;
+		__onexitend_app_domain = null;
+		__exit_list_size_app_domain = 0U;
+	}
+
+	[SecurityCritical]
+	internal unsafe static int _atexit_m_appdomain(delegate*<void> func)
+	{
+		fixed (uint* size = &__exit_list_size_app_domain)
+		fixed (delegate*<void>** end = &__onexitend_app_domain)
+		fixed (delegate*<void>** begin = &__onexitbegin_app_domain)
+		{
+			return _atexit_helper(func, size, end, begin);
+		}
+	}
+
+	[SecurityCritical]
+	internal unsafe static void __clean_type_info_names()
+	{
+		fixed (__type_info_node* root = &__type_info_root_node)
+		{
+			__clean_type_info_names_internal(root);
 		}
 	}
 
@@ -2801,6 +2915,24 @@ internal partial class Module1
 			exited = true;
 		}
 		return exited;
+	}
+
+	[SecurityCritical]
+	internal static void ame(object value)
+	{
+		lockObject = value;
+	}
+
+	[SecuritySafeCritical]
+	internal static object amf()
+	{
+		return lockObject;
+	}
+
+	[SecurityCritical]
+	internal static void amg()
+	{
+		lockObject = null;
 	}
 
 	[SecurityCritical]

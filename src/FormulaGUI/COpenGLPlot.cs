@@ -136,7 +136,10 @@ namespace FormulaGUI
             this.pwidth = iWidth;
             IntPtr hProgram = ParentForm.Handle;
             OpenGLWindow.Parent = hProgram;
-            OpenGLWindow.Style = 1577058304;
+            // Mono refuses a window created visible and one without a caption; the stand-in's
+            // GetDC shows the window.
+            OpenGLWindow.Style = 1577058304 & ~0x10000000;
+            OpenGLWindow.Caption = "OpenGL";
             CreateHandle(OpenGLWindow);
             // The GL context and font are set up only if a device context was obtained; otherwise
             // m_hDC is null and drawing has no context.
@@ -153,6 +156,55 @@ namespace FormulaGUI
                 InitGL();
                 BuildFont();
             }
+        }
+
+        /// <summary>
+        /// Chooses a double-buffered RGBA format with a depth buffer, sets it, and creates and
+        /// makes current the rendering context.
+        /// </summary>
+        public int MySetPixelFormat(HDC__* hdc)
+        {
+            fixed (tagPIXELFORMATDESCRIPTOR* pfd = &Module1.pixelFormat)
+            {
+                pfd->nSize = (ushort)sizeof(tagPIXELFORMATDESCRIPTOR);
+                pfd->nVersion = 1;
+                // PFD_DRAW_TO_WINDOW | PFD_SUPPORT_OPENGL | PFD_DOUBLEBUFFER
+                pfd->dwFlags = 0x25;
+                pfd->iPixelType = 0;
+                pfd->cColorBits = 24;
+                pfd->cDepthBits = 16;
+                pfd->iLayerType = 0;
+                int format = Module1.ChoosePixelFormat(hdc, pfd);
+                if (format == 0 || Module1.SetPixelFormat(hdc, format, pfd) == 0)
+                {
+                    return 0;
+                }
+            }
+            m_hglrc = Module1.wglCreateContext(hdc);
+            if (m_hglrc == null)
+            {
+                return 0;
+            }
+            return Module1.wglMakeCurrent(hdc, m_hglrc);
+        }
+
+        /// <summary>
+        /// Builds 96 display lists from character 32 on, starting at @base, for BitmapOutput.
+        /// </summary>
+        public void BuildFont()
+        {
+            @base = Module1.glGenLists(96);
+            HFONT__* font;
+            // Height -12 picks the character height; 400 is FW_NORMAL, 0 ANSI_CHARSET, 4
+            // OUT_TT_PRECIS, 4 ANTIALIASED_QUALITY and 49 FF_MODERN | FIXED_PITCH.
+            fixed (char* face = "Courier New")
+            {
+                font = Module1.CreateFontW(-12, 0, 0, 0, 400, 0, 0, 0, 0, 4, 0, 4, 49, face);
+            }
+            void* oldfont = Module1.SelectObject(m_hDC, font);
+            Module1.wglUseFontBitmapsW(m_hDC, 32, 96, @base);
+            Module1.SelectObject(m_hDC, oldfont);
+            Module1.DeleteObject(font);
         }
 
         /// <summary>

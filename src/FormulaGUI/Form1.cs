@@ -2493,6 +2493,8 @@ namespace FormulaGUI{
         private void MainWindowSizeChange(Object sender, EventArgs e)
         {
             int local1;
+            // Mono's AutoScale resizes the form before the constructor has made the plot.
+            if (MyOpenGLPlot == null) return;
             // With the reference size of 1400 by 900, this gives an 800 by 800 GL window.
             int local2 = (int)(theWidth * 800.0 / 1400.0);
             local1 = (int)(theHeight * 800.0 / 900.0);
