@@ -1,0 +1,25 @@
+# Builds the program and its native stand-in into bin/, runs the tests under Xvfb, starts the
+# program. `make test` builds everything and runs all tests; `make run` starts the program.
+NUGET ?= $(HOME)/.nuget/packages
+XUNIT = $(NUGET)/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+export LANG = de_DE.UTF-8
+
+all: bin/FormulaGUI.exe bin/libwinstubs.so
+
+bin/FormulaGUI.exe: FORCE
+	dotnet build src/FormulaGUI.csproj -o bin
+
+bin/libwinstubs.so: stubs/winstubs.c
+	mkdir -p bin
+	gcc -shared -fPIC -O2 -o $@ $< -Wl,--no-as-needed -lGLU -lGL -lX11
+
+test: all
+	dotnet build tests/FormulaGUI.Tests/FormulaGUI.Tests.csproj -o tests/bin
+	cp bin/libwinstubs.so tests/bin/
+	cd tests/bin && xvfb-run -a -s "-screen 0 1400x1000x24" mono $(XUNIT) FormulaGUI.Tests.dll -xml results.xml
+
+run: all
+	cd bin && PATH="$(CURDIR)/stubs:$$PATH" MONO_HELP_VIEWER=xchm mono FormulaGUI.exe
+
+FORCE:
+.PHONY: all test run FORCE
