@@ -6,17 +6,20 @@ export LANG = de_DE.UTF-8
 
 all: bin/FormulaGUI.exe bin/libwinstubs.so
 
+# flock keeps builds and test runs of several developers on one machine apart.
+LOCK = flock /tmp/formulagui.lock
+
 bin/FormulaGUI.exe: FORCE
-	dotnet build src/FormulaGUI.csproj -o bin
+	$(LOCK) dotnet build src/FormulaGUI.csproj -o bin
 
 bin/libwinstubs.so: stubs/winstubs.c
 	mkdir -p bin
 	gcc -shared -fPIC -O2 -o $@ $< -Wl,--no-as-needed -lGLU -lGL -lX11
 
 test: all
-	dotnet build tests/FormulaGUI.Tests/FormulaGUI.Tests.csproj -o tests/bin
-	cp bin/libwinstubs.so tests/bin/
-	cd tests/bin && xvfb-run -a -s "-screen 0 1400x1000x24" mono $(XUNIT) FormulaGUI.Tests.dll -xml results.xml
+	$(LOCK) sh -c 'dotnet build tests/FormulaGUI.Tests/FormulaGUI.Tests.csproj -o tests/bin && \
+	  cp bin/libwinstubs.so tests/bin/ && cd tests/bin && \
+	  xvfb-run -a -s "-screen 0 1400x1000x24" mono $(XUNIT) FormulaGUI.Tests.dll -xml results.xml $(TESTARGS)'
 
 run: all
 	cd bin && PATH="$(CURDIR)/stubs:$$PATH" MONO_HELP_VIEWER=xchm mono FormulaGUI.exe
