@@ -4,7 +4,7 @@ NUGET ?= $(HOME)/.nuget/packages
 XUNIT = $(NUGET)/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 export LANG = de_DE.UTF-8
 
-all: bin/FormulaGUI.exe bin/libwinstubs.so
+all: bin/FormulaGUI.exe bin/libwinstubs.so bin/GUI.chm
 
 # flock keeps builds and test runs of several developers on one machine apart.
 LOCK = flock /tmp/formulagui.lock
@@ -15,6 +15,11 @@ bin/FormulaGUI.exe: FORCE
 bin/libwinstubs.so: stubs/winstubs.c
 	mkdir -p bin
 	gcc -shared -fPIC -O2 -o $@ $< -Wl,--no-as-needed -lGLU -lGL -lX11
+
+# The help file that Help > Open Help shows, compiled by Free Pascal's chmcmd.
+bin/GUI.chm: help/GUI.hhp help/index.html
+	mkdir -p bin
+	cd help && chmcmd GUI.hhp >/dev/null && mv GUI.chm ../bin/GUI.chm
 
 test: all
 	$(LOCK) sh -c 'dotnet build tests/FormulaGUI.Tests/FormulaGUI.Tests.csproj -o tests/bin && \
