@@ -123,7 +123,12 @@ namespace FormulaGUI
         
         private void DestroyOpenGLWindow()
         {
-            DestroyHandle();
+            // Mono's DestroyWindow casts the NativeWindow registered for the handle to a control's
+            // and throws for this plain one: the handle is released first, then destroyed.
+            IntPtr handle = Handle;
+            ReleaseHandle();
+            typeof(NativeWindow).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("DestroyWindow",
+                System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { handle });
         }
 
         private void CreateOpenGLWindow(int iWidth, int iHeight)
