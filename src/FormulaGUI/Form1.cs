@@ -1064,7 +1064,13 @@ namespace FormulaGUI{
             // Argument 1 selects measurement data. Whether the load succeeded is judged only by
             // DataLoaded afterwards.
             MyGUIData.LoadData(1);
+            ShowReference();
+        }    // end LoadReferenceFile_Click
 
+
+        // Hands the loaded reference to the plot and evaluates the model against it.
+        unsafe private void ShowReference()
+        {
             if (MyGUIData.DataLoaded != 0)
             {
                 // The plot receives pointers into the native run data, not copies. Set_* must
@@ -1100,7 +1106,7 @@ namespace FormulaGUI{
                 double value = MyGUIData.MyRun->TargetValue;
                 label1.Text = "TargetValue = " + value.ToString("f6");
             }
-        }    // end LoadReferenceFile_Click
+        }    // end ShowReference
 
 
         unsafe private void LoadParameterFile_Click(Object sender, EventArgs e)
@@ -2382,7 +2388,8 @@ namespace FormulaGUI{
 
         private void LoadMFDataFile(Object sender, EventArgs e)
         {
-            MyGUIData.LoadMFData();
+            if (!MyGUIData.LoadMFData())
+                return;
             label8.Text = MyGUIData.MFName;
             MFDataLoaded = 1;
         }    // end LoadMFDataFile
