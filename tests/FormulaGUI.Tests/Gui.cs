@@ -16,28 +16,31 @@ static class Gui
 {
 	public static readonly List<Exception> Errors = new List<Exception>();
 	static Form1 form;
-	static Exception startError;
 	static readonly List<Action<Form>> dialogHandlers = new List<Action<Form>>();
 
 	static Gui()
 	{
+		// The UI thread keeps off Gui's statics until this constructor has ended: Mono would hold
+		// it there until then, and the constructor waits for it.
 		var ready = new ManualResetEvent(false);
+		Form1 created = null;
+		Exception failed = null;
 		var thread = new Thread(() =>
 		{
 			try
 			{
 				Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
 				Application.ThreadException += (s, e) => Errors.Add(e.Exception);
-				form = new Form1();
-				form.Shown += (s, e) => ready.Set();
+				created = new Form1();
+				created.Shown += (s, e) => ready.Set();
 				var timer = new System.Windows.Forms.Timer { Interval = 100 };
 				timer.Tick += (s, e) => AnswerDialog();
 				timer.Start();
-				Application.Run(form);
+				Application.Run(created);
 			}
 			catch (Exception e)
 			{
-				startError = e;
+				failed = e;
 				ready.Set();
 			}
 		});
@@ -45,8 +48,9 @@ static class Gui
 		thread.IsBackground = true;
 		thread.Start();
 		ready.WaitOne();
-		if (startError != null)
-			throw startError;
+		form = created;
+		if (failed != null)
+			throw failed;
 	}
 
 	public static Form1 Form { get { return form; } }
