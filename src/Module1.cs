@@ -1982,17 +1982,163 @@ internal partial class Module1
 
 	internal unsafe static double** ajq(CDiscreteFormula* formula, int rows, int cols, double value)
 	{
-		throw new NotImplementedException("issue 3: the discrete solver");
+		// A table of four-byte row pointers, as FreeMatrix and CloseDiscreteFormula read it.
+		double** matrix = (double**)malloc((uint)(rows * 4));
+		for (int row = 0; row < rows; row++)
+		{
+			double* line = (double*)calloc((uint)cols, 8U);
+			for (int col = 0; col < cols; col++)
+			{
+				line[col] = value;
+			}
+			*(int*)(((IntPtr)matrix) + row * 4) = (int)line;
+		}
+		return matrix;
 	}
 
+	/// <summary>
+	/// The node positions and pressure normalisers that the parameters alone fix. Nodes are
+	/// relative to the half sizes: length nodes (760) from the leading edge +1 to the trailing
+	/// edge -1, width nodes (768) from -1 to +1. The buffers at 764, 772 and 776 stay unused.
+	/// </summary>
 	internal unsafe static void ajc(CDiscreteFormula* formula)
 	{
-		throw new NotImplementedException("issue 3: the discrete solver");
+		int lengthCells = *(int*)(((IntPtr)formula) + 44);
+		int widthCells = *(int*)(((IntPtr)formula) + 48);
+		double* lengthNodes = (double*)*(int*)(((IntPtr)formula) + 760);
+		double* widthNodes = (double*)*(int*)(((IntPtr)formula) + 768);
+		for (int i = 0; i <= lengthCells; i++)
+		{
+			lengthNodes[i] = 1.0 - 2.0 * i / lengthCells;
+		}
+		for (int j = 0; j <= widthCells; j++)
+		{
+			widthNodes[j] = 2.0 * j / widthCells - 1.0;
+		}
+		// Each level is the inverse mean of its profile over the patch: 1 - x^4 has the mean 4/5;
+		// 1 - x^8 has 8/9, and both 1 + y^2 and 1 + 2y^2 - 3y^8 have 4/3.
+		*(double*)(((IntPtr)formula) + 576) = 1.25;
+		*(double*)(((IntPtr)formula) + 584) = 27.0 / 32.0;
+		*(double*)(((IntPtr)formula) + 592) = 27.0 / 32.0;
+		// The normaliser is the mean over the cell centres, so the relative cell pressures average
+		// exactly 1. ComputePressure runs here on unit half sizes; every pass sets the real ones.
+		*(double*)(((IntPtr)formula) + 448) = 1.0;
+		*(double*)(((IntPtr)formula) + 456) = 1.0;
+		*(double*)(((IntPtr)formula) + 520) = 1.0;
+		double sum = 0.0;
+		for (int i = 0; i < lengthCells; i++)
+		{
+			for (int j = 0; j < widthCells; j++)
+			{
+				sum = sum + ComputePressure(formula, (lengthNodes[i] + lengthNodes[i + 1]) * 0.5, (widthNodes[j] + widthNodes[j + 1]) * 0.5);
+			}
+		}
+		*(double*)(((IntPtr)formula) + 520) = sum / (lengthCells * widthCells);
 	}
 
+	/// <summary>
+	/// One pass of the brush contact. Parameter roles: 96/120 the bristle stiffness x/y per contact
+	/// area (N/mm^3) and 104/128 their change per newton of (reference load - Fz + 1), 152/160 the
+	/// slip and slip-angle (deg) shifts and 144 a shift of both per newton of (reference load - Fz),
+	/// all as in the continuous formula; 352, 200 to 256, 184 and 368 the friction through
+	/// LimitShearStress; 376/384 the Mz gain for positive/other slip angles; 328, 336, 344 and 52
+	/// the patch through ComputePatchSize; 336 also the camber path curvature; 44/48 the cells,
+	/// 72 the stress-limit mode, 76 the pressure distribution; 616 and 92 the feedback gain and
+	/// passes of CalculateDiscreteFormula. 360 (modulus) serves only ComputeCoefficients; no code
+	/// shows a role for 112, 136, 168, 176, 664, 192, 400 to 440, 672 and 680, which stay unused.
+	/// The output mode at 80 only switches the patch output, which flag 64 never enables.
+	/// </summary>
 	internal unsafe static void ajf(CDiscreteFormula* formula, double* X, double* Y)
 	{
-		throw new NotImplementedException("issue 3: the discrete solver");
+		double pi = *(double*)(((IntPtr)formula) + 392);
+		double load = X[3];
+		double speed = X[4];
+		*(double*)(((IntPtr)formula) + 712) = load;
+		*(double*)(((IntPtr)formula) + 728) = X[2] * pi / 180.0;
+		ComputePatchSize(formula);
+		double halfLength = *(double*)(((IntPtr)formula) + 448);
+		double halfWidth = *(double*)(((IntPtr)formula) + 456);
+		double loadDelta = *(double*)(((IntPtr)formula) + 368) - load;
+		double stiffnessX = *(double*)(((IntPtr)formula) + 104) * (loadDelta + 1.0) + *(double*)(((IntPtr)formula) + 96);
+		double stiffnessY = *(double*)(((IntPtr)formula) + 128) * (loadDelta + 1.0) + *(double*)(((IntPtr)formula) + 120);
+		double loadOffset = *(double*)(((IntPtr)formula) + 144) * loadDelta;
+		double slipX = *(double*)(((IntPtr)formula) + 152) + X[0] + loadOffset;
+		// The feedback offset at 736 adds to the slip angle in degrees.
+		double slipY = Math.Tan((*(double*)(((IntPtr)formula) + 160) + X[1] + loadOffset + *(double*)(((IntPtr)formula) + 736)) * pi / 180.0);
+		// Camber bends the tread's path with the curvature sin(camber)/radius (1/mm), which adds
+		// the local lateral slip curvature*x.
+		double curvature = Math.Sin(*(double*)(((IntPtr)formula) + 728)) / *(double*)(((IntPtr)formula) + 336);
+		int lengthCells = *(int*)(((IntPtr)formula) + 44);
+		int widthCells = *(int*)(((IntPtr)formula) + 48);
+		double* lengthNodes = (double*)*(int*)(((IntPtr)formula) + 760);
+		double* widthNodes = (double*)*(int*)(((IntPtr)formula) + 768);
+		double cellArea = halfLength * 2.0 * halfWidth * 2.0 / (lengthCells * widthCells);
+		double meanPressure = load / (halfLength * 2.0 * halfWidth * 2.0);
+		double stickingX = 0.0;
+		double slidingX = 0.0;
+		double stickingY = 0.0;
+		double slidingY = 0.0;
+		double moment = 0.0;
+		for (int j = 0; j < widthCells; j++)
+		{
+			double y = (widthNodes[j] + widthNodes[j + 1]) * 0.5 * halfWidth;
+			// Each row of bristles enters undeflected at the leading edge and is sheared by the
+			// slip on its way back; a sliding cell passes on the deflection its limited stress holds.
+			double deflectionX = 0.0;
+			double deflectionY = 0.0;
+			double previousX = halfLength;
+			for (int i = 0; i < lengthCells; i++)
+			{
+				double x = (lengthNodes[i] + lengthNodes[i + 1]) * 0.5 * halfLength;
+				double step = previousX - x;
+				deflectionX = deflectionX + slipX * step;
+				deflectionY = deflectionY + (slipY + curvature * (previousX + x) * 0.5) * step;
+				previousX = x;
+				double localSlipY = slipY + curvature * x;
+				// The relative pressure times the mean, so the cells carry the load; the row table at 780
+				// keeps each cell's normal force.
+				double pressure = ComputePressure(formula, x, y) * meanPressure;
+				*(double*)(((IntPtr)formula) + 512) = pressure;
+				((double*)*(int*)(*(int*)(((IntPtr)formula) + 780) + i * 4))[j] = pressure * cellArea;
+				*(double*)(((IntPtr)formula) + 464) = slipX;
+				*(double*)(((IntPtr)formula) + 472) = localSlipY;
+				*(double*)(((IntPtr)formula) + 480) = stiffnessX * deflectionX;
+				*(double*)(((IntPtr)formula) + 488) = stiffnessY * deflectionY;
+				*(double*)(((IntPtr)formula) + 496) = speed * slipX;
+				*(double*)(((IntPtr)formula) + 504) = speed * localSlipY;
+				double sliding = LimitShearStress(formula);
+				double forceX = *(double*)(((IntPtr)formula) + 480) * cellArea;
+				double forceY = *(double*)(((IntPtr)formula) + 488) * cellArea;
+				if (sliding == 1.0)
+				{
+					deflectionX = *(double*)(((IntPtr)formula) + 480) / stiffnessX;
+					deflectionY = *(double*)(((IntPtr)formula) + 488) / stiffnessY;
+					slidingX = slidingX + forceX;
+					slidingY = slidingY + forceY;
+				}
+				else
+				{
+					stickingX = stickingX + forceX;
+					stickingY = stickingY + forceY;
+				}
+				moment = moment + x * forceY - y * forceX;
+			}
+		}
+		Y[0] = stickingX + slidingX;
+		Y[1] = stickingY + slidingY;
+		// The moment sign is flipped as in the continuous formula, so Mz follows the slip angle.
+		if (slipY > 0.0)
+		{
+			Y[2] = -(*(double*)(((IntPtr)formula) + 376) * moment);
+		}
+		else
+		{
+			Y[2] = -(*(double*)(((IntPtr)formula) + 384) * moment);
+		}
+		Y[3] = stickingX;
+		Y[4] = slidingX;
+		Y[5] = stickingY;
+		Y[6] = slidingY;
 	}
 
 	internal static void InitializeGuiInfinity()
