@@ -1200,6 +1200,8 @@ namespace FormulaGUI{
                 mytextBox[i1].Text = "33";
                 mytextBox1[i1].Text = myToString(MyGUIData.baseinput[i1]);
                 mytextBox2[i1].Text = myToString(MyGUIData.newinput[i1]);
+                // A slider moved before the load set this row's design from the old value.
+                MyGUIData.MyRun->NewDesign[i1] = MyGUIData.baseinput[i1];
 
                 if (MyGUIData.MyRun->fit[i1] != 0)
                 {
