@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public unsafe class ParameterTests
+{
+	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
+
+	/// <summary>Types the path into Mono's file dialog and presses its Open (Save) button.</summary>
+	static void Choose(Form dialog, string path)
+	{
+		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
+		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
+		((Button)dialog.AcceptButton).PerformClick();
+	}
+
+	static void LoadParameter(string file)
+	{
+		Gui.OnDialog(d => Choose(d, file));
+		Gui.Click("LoadParameterFile_Click");
+	}
+
+	/// <summary>Name, Value, Value*Range and DesVar of every shown row.</summary>
+	static string[] Rows()
+	{
+		string[] rows = null;
+		Gui.Run(f =>
+		{
+			Label[] names = Gui.Field<Label[]>("myLabel");
+			TextBox[] values = Gui.Field<TextBox[]>("mytextBox1");
+			TextBox[] ranged = Gui.Field<TextBox[]>("mytextBox2");
+			CheckBox[] desvar = Gui.Field<CheckBox[]>("mycheckBox");
+			rows = Enumerable.Range(0, 44).Where(i => names[i].Visible)
+				.Select(i => names[i].Text + "|" + values[i].Text + "|" + ranged[i].Text + "|" + desvar[i].Checked).ToArray();
+		});
+		return rows;
+	}
+
+	[Fact]
+	public void AParameterFileLoadedChangedSavedAndLoadedAgainShowsTheSameRows()
+	{
+		LoadParameter(Path.Combine(Data, "discrete201.par"));
+		string[] first = Rows();
+		Assert.Equal(30, first.Length);
+		Assert.Equal("Data set version = 201", Gui.Field<Label>("label9").Text);
+		Assert.Equal("Test tyre", Gui.Field<Label>("label8").Text);
+		// Value as read, Value*Range as the formula takes it: absolute friction, whole cells, even exponent.
+		Assert.Equal("KX|0,015000|0,015000|True", first[0]);
+		Assert.Equal("MuXpos|-1,000000|1,000000|False", first[10]);
+		Assert.Equal("LengthCells|19,200000|20,000000|False", first[27]);
+		Assert.Equal("ShapeExp|5,000000|4,000000|False", first[29]);
+
+		// A slider changes Value*Range and evaluates with it.
+		Gui.Run(f => Gui.Field<TrackBar[]>("mytrackBar")[2].Value = 60);
+		Assert.Equal("KY|0,012000|0,016800|True", Rows()[2]);
+		Assert.Equal(0.0168, Gui.Data.MyRun->AccParameter[2], 12);
+
+		string saved = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
+		Gui.OnDialog(d => Choose(d, saved));
+		Gui.Click("SaveParameterFile_Click");
+		LoadParameter(saved);
+		File.Delete(saved);
+		string[] second = Rows();
+		// What showed as Value*Range is now the value read, and the formula runs with it.
+		for (int i = 0; i < 30; i++)
+		{
+			string[] before = (i == 2 ? "KY|0,012000|0,016800|True" : first[i]).Split('|');
+			Assert.Equal(before[0] + "|" + before[2] + "|" + before[2] + "|" + before[3], second[i]);
+		}
+		Assert.Equal(0.0168, Gui.Data.MyRun->AccParameter[2], 12);
+		// The rows not shown (stress-limit, pressure and output mode), the data path and the
+		// coefficient line come back as loaded.
+		Assert.Equal(new[] { 1.0, 1.0, 0.0 }, new[] { Gui.Data.baseinput[30], Gui.Data.baseinput[31], Gui.Data.baseinput[32] });
+		Assert.Equal(Data, Gui.Data.ConvertCharToString(Gui.Data.MyRun->DataPath));
+		Assert.Equal(0.5, Module1.GetDiscreteCoefficient(Gui.Data.MyRun->DiscreteFormula, 1, 3));
+		Assert.Empty(Gui.Errors);
+	}
+
+	[Fact]
+	public void TheContinuousFormulaEvaluatesEveryPointAndComparesTheMainFilesInTheirDirections()
+	{
+		Gui.Run(f =>
+		{
+			Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Data, "continuous201.par")));
+			CRMOD_K_Formula_Opti* run = Gui.Data.MyRun;
+			Assert.True(run->DiscreteFormula == null);
+			Assert.Equal(26, run->Nmodelparameter);
+
+			// No points: the formula still takes NewDesign, and the target value is 0.
+			run->ArraysAllocated = 0;
+			run->NewDesign[0] = 40.0;
+			Gui.Data.Evaluate();
+			Assert.Equal(40.0, run->AccParameter[0]);
+			Assert.Equal(0.0, run->TargetValue);
+
+			// A main file compared in x (2 points), one in y (1 point), an additional one (1 point).
+			double[] points =
+			{
+				0.05, 0, 0, 900, 0, 0, 3000, 16666,
+				-0.1, 0, 0, -3000, 0, 0, 3000, 16666,
+				0, 3, 0, 0, 2000, 0, 5000, 16666,
+				0.02, 2, 1, 500, 500, 0, 4000, 16666,
+			};
+			run->MeainfoF = 2;
+			run->MeainfoA = 1;
+			run->MeainfoN = (int*)Module1.calloc(3, 4);
+			run->MeainfoD = (int*)Module1.calloc(3, 4);
+			run->MeaData = (double*)Module1.calloc(4 * 9, 8);
+			run->SimData = (double*)Module1.calloc(4 * 9, 8);
+			run->MeainfoN[0] = 2; run->MeainfoN[1] = 1; run->MeainfoN[2] = 1;
+			run->MeainfoD[0] = 1; run->MeainfoD[1] = 2; run->MeainfoD[2] = 3;
+			for (int p = 0; p < 4; p++)
+				for (int k = 0; k < 8; k++)
+					run->MeaData[p * 9 + k] = points[p * 8 + k];
+			run->ArraysAllocated = 1;
+			Gui.Data.Evaluate();
+
+			double* mea = run->MeaData;
+			double* sim = run->SimData;
+			// Inputs X: slip, slip angle, camber, Fz, VT from MeaData 0, 1, 2, 6, 7.
+			double* X = stackalloc double[5];
+			double* Y = stackalloc double[8];
+			X[0] = 0.02; X[1] = 2; X[2] = 1; X[3] = 4000; X[4] = 16666;
+			Module1.CalculateContinuousFormula(run->ContinuousFormula, X, Y);
+			Assert.Equal(new[] { Y[0], Y[1], Y[2] }, new[] { sim[27], sim[28], sim[29] });
+			Assert.True(sim[0] > 0 && sim[9] < 0 && sim[19] > 0);
+
+			double[] contribution =
+			{
+				Math.Pow((sim[0] - 900) / 3000, 2),
+				Math.Pow((sim[9] + 3000) / 3000, 2),
+				Math.Pow((sim[19] - 2000) / 5000, 2),
+				0.0,
+			};
+			double sum = 0;
+			for (int p = 0; p < 4; p++)
+			{
+				Assert.Equal(contribution[p], sim[p * 9 + 8], 12);
+				sum += contribution[p];
+				Assert.Equal(sum, mea[p * 9 + 8], 12);
+			}
+			Assert.Equal(sum / 3, run->TargetValue, 12);
+		});
+	}
+
+	[Theory]
+	[InlineData("no such file", null)]
+	[InlineData("version 201\nformula discrete\nKX 0,015 2\n", null)]
+	[InlineData("version 205\nformula continuous\n", "205")]
+	[InlineData("version 201\nformula brush\n", "brush")]
+	[InlineData("version 201\nformula continuous\nCX 37 2\n", "26")]
+	[InlineData("version 201\nformula continuous\ndatapath nothere\n", "nothere")]
+	public void AFileThatCannotBeReadIsReportedAndLoadsNothing(string text, string reason)
+	{
+		string file = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
+		if (text != "no such file")
+			File.WriteAllText(file, text);
+		Gui.Run(f => Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Data, "continuous201.par"))));
+		CRMOD_K_Formula_Opti* run = Gui.Data.MyRun;
+		CContinusFormula* formula = run->ContinuousFormula;
+		string message = null;
+		Gui.OnDialog(box =>
+		{
+			message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+			box.Close();
+		});
+		Gui.Run(f => Assert.False(Gui.Data.LoadParameterFile(file)));
+		File.Delete(file);
+		Assert.Contains(Path.GetFileName(file), message);
+		if (reason != null)
+			Assert.Contains(reason, message);
+		Assert.True(formula == run->ContinuousFormula);
+		Assert.Equal(26, run->Nmodelparameter);
+		Assert.Equal("CX", CFormulaGUIData.strarray[0]);
+		Assert.Equal(Path.Combine(Data, "continuous201.par"), Gui.Data.File1);
+	}
+}
