@@ -77,4 +77,38 @@ public unsafe class MeasurementTests
 		Assert.Equal(3, Gui.Data.MyRun->MeainfoF);
 		Assert.Equal(Path.Combine(Data, "target.dat"), Gui.Data.File3);
 	}
+
+	[Fact]
+	public void SaveResultsWritesTheEvaluationAndTheModelFitsItsOwnResultsExactly()
+	{
+		string examples = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "examples"));
+		string dir = Path.Combine(Path.GetTempPath(), "MeasurementTests" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		foreach (string name in new[] { "tyre201.par", "Target.dat", "Fx_Fz3000.dat", "Fx_Fz5000.dat", "Fy_Fz3000.dat", "Fy_Fz5000.dat" })
+			File.Copy(Path.Combine(examples, name), Path.Combine(dir, name));
+		Gui.OnDialog(d => Choose(d, Path.Combine(dir, "tyre201.par")));
+		Gui.Click("LoadParameterFile_Click");
+		LoadMeasurements(Path.Combine(dir, "Target.dat"));
+		Gui.Click("SaveResultFiles_Click");
+
+		// Fy_Fz5000.dat is the fourth file: its points follow the 75 of the first three.
+		CRMOD_K_Formula_Opti* run = Gui.Data.MyRun;
+		string[] lines = File.ReadAllLines(Path.Combine(dir, "Fy_Fz5000.dat.res"));
+		Assert.Equal(26, lines.Length);
+		for (int i = 0; i < 25; i++)
+		{
+			double* mea = run->MeaData + (75 + i) * 9;
+			double* sim = run->SimData + (75 + i) * 9;
+			double[] expected = { mea[0], mea[1], mea[2], mea[6], sim[0], sim[1], sim[2], mea[3], mea[4], mea[5], sim[3], sim[4], sim[5], sim[6] };
+			Assert.Equal(expected, Array.ConvertAll(lines[i + 1].Split(' '), v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)));
+		}
+
+		File.WriteAllText(Path.Combine(dir, "Results.dat"), File.ReadAllText(Path.Combine(dir, "Target.dat")).Replace(".dat", ".dat.res"));
+		LoadMeasurements(Path.Combine(dir, "Results.dat"));
+		Assert.Equal(0.0, run->TargetValue);
+		Gui.Run(f => Gui.Field<TrackBar[]>("mytrackBar")[0].Value = 60);
+		Assert.True(run->TargetValue > 1e-6);
+		Assert.Empty(Gui.Errors);
+		Directory.Delete(dir, true);
+	}
 }
