@@ -106,6 +106,7 @@ public unsafe class MeasurementTests
 		File.WriteAllText(Path.Combine(dir, "Results.dat"), File.ReadAllText(Path.Combine(dir, "Target.dat")).Replace(".dat", ".dat.res"));
 		LoadMeasurements(Path.Combine(dir, "Results.dat"));
 		Assert.Equal(0.0, run->TargetValue);
+		Assert.Equal("TargetValue = 0,000000", Gui.Field<Label>("label1").Text);
 		Gui.Run(f => Gui.Field<TrackBar[]>("mytrackBar")[0].Value = 60);
 		Assert.True(run->TargetValue > 1e-6);
 		Assert.Empty(Gui.Errors);
