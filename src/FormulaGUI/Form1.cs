@@ -1031,8 +1031,9 @@ namespace FormulaGUI{
                 mytextBox1[currentslider].Text = tmpcurBox1;
                 double value;
                 double.TryParse(mytextBox1[currentslider].Text, out value);
-                // The typed value goes into NewDesign directly, without the slider factor.
+                // The typed value goes into NewDesign and Value*Range directly, without the slider factor.
                 MyGUIData.MyRun->NewDesign[currentslider] = value;
+                mytextBox2[currentslider].Text = myToString(value);
                 MyGUIData.Evaluate();
                 MyOpenGLPlot.Draw();
                 double value1 = MyGUIData.MyRun->TargetValue;

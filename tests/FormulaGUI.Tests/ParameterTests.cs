@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using FormulaGUI;
 using Xunit;
 
 public unsafe class ParameterTests
@@ -54,10 +55,22 @@ public unsafe class ParameterTests
 		Assert.Equal("LengthCells|19,200000|20,000000|False", first[27]);
 		Assert.Equal("ShapeExp|5,000000|4,000000|False", first[29]);
 
-		// A slider changes Value*Range and evaluates with it.
-		Gui.Run(f => Gui.Field<TrackBar[]>("mytrackBar")[2].Value = 60);
-		Assert.Equal("KY|0,012000|0,016800|True", Rows()[2]);
+		// A slider and a typed value change Value*Range and evaluate with it; the typed 15.5 cells
+		// run as 16.
+		Gui.Run(f =>
+		{
+			Gui.Field<TrackBar[]>("mytrackBar")[2].Value = 60;
+			TextBox cells = Gui.Field<TextBox[]>("mytextBox1")[27];
+			MethodInfo enter = typeof(Form1).GetMethod("localtextBox_Enter", BindingFlags.Instance | BindingFlags.NonPublic);
+			enter.Invoke(f, new object[] { cells, EventArgs.Empty });
+			cells.Text = "15.5";
+			typeof(Form1).GetMethod("localtextBox_Leave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { cells, EventArgs.Empty });
+		});
+		string[] changed = Rows();
+		Assert.Equal("KY|0,012000|0,016800|True", changed[2]);
+		Assert.Equal("LengthCells|15,5|15,500000|False", changed[27]);
 		Assert.Equal(0.0168, Gui.Data.MyRun->AccParameter[2], 12);
+		Assert.Equal(16.0, Gui.Data.MyRun->AccParameter[27]);
 
 		string saved = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
 		Gui.OnDialog(d => Choose(d, saved));
@@ -68,8 +81,9 @@ public unsafe class ParameterTests
 		// What showed as Value*Range is now the value read, and the formula runs with it.
 		for (int i = 0; i < 30; i++)
 		{
-			string[] before = (i == 2 ? "KY|0,012000|0,016800|True" : first[i]).Split('|');
-			Assert.Equal(before[0] + "|" + before[2] + "|" + before[2] + "|" + before[3], second[i]);
+			string[] before = changed[i].Split('|');
+			string ranged = i == 27 ? "16,000000" : before[2];
+			Assert.Equal(before[0] + "|" + before[2] + "|" + ranged + "|" + before[3], second[i]);
 		}
 		Assert.Equal(0.0168, Gui.Data.MyRun->AccParameter[2], 12);
 		// The rows not shown (stress-limit, pressure and output mode), the data path and the
