@@ -16,6 +16,8 @@ static class Gui
 {
 	public static readonly List<Exception> Errors = new List<Exception>();
 	static Form1 form;
+	// The parameter rows visible when the window first came up.
+	public static int RowsShownAtStart;
 	static readonly List<Action<Form>> dialogHandlers = new List<Action<Form>>();
 
 	static Gui()
@@ -25,6 +27,7 @@ static class Gui
 		var ready = new ManualResetEvent(false);
 		Form1 created = null;
 		Exception failed = null;
+		int rowsShown = 0;
 		var thread = new Thread(() =>
 		{
 			try
@@ -32,7 +35,13 @@ static class Gui
 				Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
 				Application.ThreadException += (s, e) => Errors.Add(e.Exception);
 				created = new Form1();
-				created.Shown += (s, e) => ready.Set();
+				created.Shown += (s, e) =>
+				{
+					foreach (TrackBar slider in (TrackBar[])typeof(Form1).GetField("mytrackBar", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+						if (slider != null && slider.Visible)
+							rowsShown++;
+					ready.Set();
+				};
 				var timer = new System.Windows.Forms.Timer { Interval = 100 };
 				timer.Tick += (s, e) => AnswerDialog();
 				timer.Start();
@@ -49,6 +58,7 @@ static class Gui
 		thread.Start();
 		ready.WaitOne();
 		form = created;
+		RowsShownAtStart = rowsShown;
 		if (failed != null)
 			throw failed;
 	}

@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using FormulaGUI;
 using Xunit;
 
@@ -10,12 +9,7 @@ public class StartTests
 		Gui.Run(f =>
 		{
 			Assert.True(f.Visible);
-			TrackBar[] sliders = Gui.Field<TrackBar[]>("mytrackBar");
-			int shown = 0;
-			for (int i = 0; i < 44; i++)
-				if (sliders[i].Visible)
-					shown++;
-			Assert.Equal(44, shown);
+			Assert.Equal(44, Gui.RowsShownAtStart);
 			COpenGLPlot plot = Gui.Field<COpenGLPlot>("MyOpenGLPlot");
 			Assert.NotEqual(System.IntPtr.Zero, plot.Handle);
 		});
