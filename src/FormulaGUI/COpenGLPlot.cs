@@ -1199,9 +1199,10 @@ namespace FormulaGUI
             {
                 this.sydelta = 1.0;
             }
-            // Only on the first scaling are the automatic limits copied into the user values, so a
-            // later switch to UserScale starts from the data extent and not from the ±1 defaults.
-            if (this.FristUserScale )
+            // Only on the first scaling with data are the automatic limits copied into the user
+            // values, so a later switch to UserScale starts from the data extent and not from the
+            // ±1 defaults.
+            if (this.FristUserScale && NumberTotal > 0)
             {
 
                 this.UFxmax = this.Fxmax;
@@ -1810,7 +1811,7 @@ namespace FormulaGUI
 
         /// <summary>
         /// Renders the plot again, reads back the RGB framebuffer and copies it into a bitmap saved
-        /// to s; the format follows Bitmap.Save's default for a bare path.
+        /// to s as a BMP file.
         /// </summary>
         public void GeneratePicture(string s)
         {
@@ -1844,9 +1845,10 @@ namespace FormulaGUI
             // is not a multiple of 4.
             Module1.glPixelStoref(3333, 1.0f);
 
-            Module1.glReadBuffer(1028);
-            // GL_RGB with unsigned bytes; rows come bottom-up from the back buffer (1028 is the
-            // front buffer).
+            // 1029 is the back buffer, which still holds the picture after Draw's swap (Mesa
+            // leaves the front buffer empty to reads).
+            Module1.glReadBuffer(1029);
+            // GL_RGB with unsigned bytes; rows come bottom-up.
             Module1.glReadPixels(0, 0, this.pwidth, this.pheigth, 6407, 5121, (void*)pData);
             i = 0;
             height = this.pheigth;
@@ -1887,7 +1889,7 @@ namespace FormulaGUI
                 } while ( i < height );
             }
             
-            pic.Save(s);
+            pic.Save(s, ImageFormat.Bmp);
             Module1.delete(pData );
             
         }
