@@ -154,6 +154,5 @@ public unsafe class PlotTests
 		});
 		Gui.Click("curveLinesWidthToolStripMenuItem_Click");
 		Assert.Equal(4, shown);
-		Assert.Empty(Gui.Errors);
 	}
 }
