@@ -256,6 +256,19 @@ int DeleteObject(void *obj)
 int wglUseFontBitmapsW(wsdc *dc, unsigned first, unsigned count, unsigned listBase)
 {
     if (!dc || !dc->font) return 0;
-    glXUseXFont(dc->font->fid, first, count, listBase);
+    XFontStruct *f = dc->font;
+    glXUseXFont(f->fid, first, count, listBase);
+    /* Mesa leaves blank glyphs (the space) without an advance: give them an empty 1x1 bitmap
+     * that moves the raster position by the character's width. */
+    for (unsigned c = first; c < first + count; c++) {
+        XCharStruct *cs = f->per_char && c >= f->min_char_or_byte2 && c <= f->max_char_or_byte2
+            ? &f->per_char[c - f->min_char_or_byte2] : &f->max_bounds;
+        if (cs->lbearing == cs->rbearing || cs->ascent + cs->descent == 0) {
+            static const GLubyte none = 0;
+            glNewList(listBase + c - first, GL_COMPILE);
+            glBitmap(1, 1, 0, 0, cs->width, 0, &none);
+            glEndList();
+        }
+    }
     return 1;
 }
