@@ -1117,12 +1117,15 @@ namespace FormulaGUI{
             ReDrawOpenGL = 0;
             int Numberofslidersm1;
 
-            // Unchecking first resets fit flags from an earlier file. Checked boxes are then
-            // restored from the new file's fit array.
+            // The boxes are unchecked first, with DataLoaded cleared so the run's fit flags stay
+            // for a cancelled dialog. Checked boxes are then restored from the fit array.
+            int loaded = MyGUIData.DataLoaded;
+            MyGUIData.DataLoaded = 0;
             for (int i1 = 0; i1 < Numberofsliders; i1++)
             {
                 mycheckBox[i1].Checked = false;
             }
+            MyGUIData.DataLoaded = loaded;
 
             MyGUIData.LoadParameter();
 

@@ -91,6 +91,12 @@ public unsafe class ParameterTests
 		Assert.Equal(new[] { 1.0, 1.0, 0.0 }, new[] { Gui.Data.baseinput[30], Gui.Data.baseinput[31], Gui.Data.baseinput[32] });
 		Assert.Equal(Data, Gui.Data.ConvertCharToString(Gui.Data.MyRun->DataPath));
 		Assert.Equal(0.5, Module1.GetDiscreteCoefficient(Gui.Data.MyRun->DiscreteFormula, 1, 3));
+
+		// A cancelled dialog leaves the rows and their fit flags.
+		Gui.OnDialog(d => ((Button)d.CancelButton).PerformClick());
+		Gui.Click("LoadParameterFile_Click");
+		Assert.Equal(second, Rows());
+		Assert.Equal(2, Gui.Data.MyRun->fit[0]);
 		Assert.Empty(Gui.Errors);
 	}
 
