@@ -362,9 +362,10 @@ namespace FormulaGUI{
             Color coll = Color.LightSkyBlue;
             // Row 0 starts highlighted because currentslider starts at 0.
             mytextBox1[0].BackColor = coll;
-            Point point = new Point(190, 825);
+            // 10 pixels below panel2 (825 unscaled), which Mono's AutoScale may have enlarged.
+            Point point = new Point(190, panel2.Bottom + 10);
             progressBar1.Location = point;
-            Point point1 = new Point(10, 825);
+            Point point1 = new Point(10, panel2.Bottom + 10);
             label1.Location = point1;
         }
 
