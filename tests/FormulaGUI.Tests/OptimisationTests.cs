@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using FormulaGUI;
+using Xunit;
+
+/// <summary>
+/// Optimisation runs with test stand-ins for scilab-cli and matlab (tests/data/opti, with the
+/// method and the target file) that run the method file with sh.
+/// </summary>
+public unsafe class OptimisationTests
+{
+	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
+	static readonly string Tools = Path.Combine(Data, "opti");
+
+	/// <summary>Types the path into Mono's file dialog and presses its Open button.</summary>
+	static void Choose(Form dialog, string path)
+	{
+		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
+		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
+		((Button)dialog.AcceptButton).PerformClick();
+	}
+
+	/// <summary>
+	/// Loads discrete201.par (rows 0, 2 and 7 fitted) and opti/target.dat, makes an optimisation
+	/// folder holding the method file, selects it and returns the folder.
+	/// </summary>
+	static string Prepare(string methodName, string method)
+	{
+		Gui.OnDialog(d => Choose(d, Path.Combine(Data, "discrete201.par")));
+		Gui.Click("LoadParameterFile_Click");
+		Gui.OnDialog(d => Choose(d, Path.Combine(Tools, "target.dat")));
+		Gui.Click("LoadReferenceFile_Click");
+		string folder = Path.Combine(Path.GetTempPath(), "OptimisationTests" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		File.Copy(method, Path.Combine(folder, methodName));
+		Gui.Data.Optipath = folder;
+		Gui.OnDialog(d => Choose(d, Path.Combine(folder, methodName)));
+		Gui.Click("LoadOptiMethod_Click");
+		return folder;
+	}
+
+	/// <summary>Runs the worker as the Run entry's thread does, with the test tools on PATH or without.</summary>
+	static void RunWorker(string worker, bool tools)
+	{
+		string path = Environment.GetEnvironmentVariable("PATH");
+		Environment.SetEnvironmentVariable("PATH", tools ? Tools + ":" + path : path);
+		try
+		{
+			typeof(Form1).GetMethod(worker, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Gui.Form, null);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("PATH", path);
+		}
+	}
+
+	static double[] Design()
+	{
+		double[] values = new double[33];
+		for (int i = 0; i < 33; i++)
+			values[i] = Gui.Data.MyRun->NewDesign[i];
+		return values;
+	}
+
+	[Theory]
+	[InlineData("Do_Opti_Scilab", "opti.sce")]
+	[InlineData("Do_Opti_Matlab", "opti.m")]
+	public void ARunTakesBackTheFittedRowsTheMethodChangedAndLeavesTheOthers(string worker, string methodName)
+	{
+		string folder = Prepare(methodName, Path.Combine(Tools, "method.sh"));
+		double[] before = Design();
+		double target = Gui.Data.MyRun->TargetValue;
+
+		RunWorker(worker, true);
+
+		// DesignStart.dat names the measurements as seen from the optimisation folder.
+		CFormulaGUIData.ParameterSet start = CFormulaGUIData.ReadParameterFile(Path.Combine(folder, "DesignStart.dat"));
+		Assert.Equal(Data, start.DataPath);
+		Assert.Contains("target opti/target.dat", File.ReadAllLines(Path.Combine(folder, "DesignStart.dat")));
+		Directory.Delete(folder, true);
+		// The method changed the second fitted row (2) and the first unfitted row (1): only the
+		// fitted one is taken, and the model is evaluated with it.
+		double[] after = Design();
+		before[2] *= 1.5;
+		Assert.Equal(before, after);
+		Gui.Run(f =>
+		{
+			Assert.Equal((0.018).ToString("f6"), Gui.Field<TextBox[]>("mytextBox1")[2].Text);
+			Assert.Equal(0.018, Gui.Data.MyRun->AccParameter[2], 12);
+			Assert.NotEqual(target, Gui.Data.MyRun->TargetValue);
+			Assert.Equal("TargetValue = " + Gui.Data.MyRun->TargetValue.ToString("f6"), Gui.Field<Label>("label1").Text);
+		});
+		Assert.Empty(Gui.Errors);
+	}
+
+	[Theory]
+	[InlineData("Do_Opti_Scilab", true)]
+	[InlineData("Do_Opti_Matlab", false)]
+	public void AMethodThatLeavesNoResultOrAToolThatDoesNotStartIsReported(string worker, bool tools)
+	{
+		string empty = Path.GetTempFileName();
+		string folder = Prepare(worker == "Do_Opti_Scilab" ? "opti.sce" : "opti.m", empty);
+		File.Delete(empty);
+		double[] before = Design();
+		// A result left by an earlier run is not taken.
+		File.WriteAllText(Path.Combine(folder, "DesignTarget.dat"), File.ReadAllText(Path.Combine(Data, "discrete201.par")).Replace("KY 0.012 2", "KY 0.5 2"));
+		string message = null;
+		Gui.OnDialog(box =>
+		{
+			message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+			box.Close();
+		});
+
+		RunWorker(worker, tools);
+
+		Directory.Delete(folder, true);
+		Assert.Contains("left no readable DesignTarget.dat", message);
+		Assert.Equal(before, Design());
+		Assert.Empty(Gui.Errors);
+	}
+}
