@@ -24,12 +24,13 @@ public unsafe class OptimisationTests
 	}
 
 	/// <summary>
-	/// Loads discrete201.par (rows 0, 2 and 7 fitted) and opti/target.dat, makes an optimisation
-	/// folder holding the method file, selects it and returns the folder.
+	/// Loads the parameter file (rows 0 and 2 fitted, in discrete201.par also 7) and
+	/// opti/target.dat, makes an optimisation folder holding the method file, selects it and
+	/// returns the folder.
 	/// </summary>
-	static string Prepare(string methodName, string method)
+	static string Prepare(string parameterFile, string methodName, string method)
 	{
-		Gui.OnDialog(d => Choose(d, Path.Combine(Data, "discrete201.par")));
+		Gui.OnDialog(d => Choose(d, Path.Combine(Data, parameterFile)));
 		Gui.Click("LoadParameterFile_Click");
 		Gui.OnDialog(d => Choose(d, Path.Combine(Tools, "target.dat")));
 		Gui.Click("LoadReferenceFile_Click");
@@ -66,11 +67,11 @@ public unsafe class OptimisationTests
 	}
 
 	[Theory]
-	[InlineData("Do_Opti_Scilab", "opti.sce")]
-	[InlineData("Do_Opti_Matlab", "opti.m")]
-	public void ARunTakesBackTheFittedRowsTheMethodChangedAndLeavesTheOthers(string worker, string methodName)
+	[InlineData("Do_Opti_Scilab", "opti.sce", "discrete201.par")]
+	[InlineData("Do_Opti_Matlab", "opti.m", "continuous201.par")]
+	public void ARunTakesBackTheFittedRowsTheMethodChangedAndLeavesTheOthers(string worker, string methodName, string parameterFile)
 	{
-		string folder = Prepare(methodName, Path.Combine(Tools, "method.sh"));
+		string folder = Prepare(parameterFile, methodName, Path.Combine(Tools, "method.sh"));
 		double[] before = Design();
 		double target = Gui.Data.MyRun->TargetValue;
 
@@ -88,8 +89,8 @@ public unsafe class OptimisationTests
 		Assert.Equal(before, after);
 		Gui.Run(f =>
 		{
-			Assert.Equal((0.018).ToString("f6"), Gui.Field<TextBox[]>("mytextBox1")[2].Text);
-			Assert.Equal(0.018, Gui.Data.MyRun->AccParameter[2], 12);
+			Assert.Equal(before[2].ToString("f6"), Gui.Field<TextBox[]>("mytextBox1")[2].Text);
+			Assert.Equal(before[2], Gui.Data.MyRun->AccParameter[2]);
 			Assert.NotEqual(target, Gui.Data.MyRun->TargetValue);
 			Assert.Equal("TargetValue = " + Gui.Data.MyRun->TargetValue.ToString("f6"), Gui.Field<Label>("label1").Text);
 		});
@@ -102,7 +103,7 @@ public unsafe class OptimisationTests
 	public void AMethodThatLeavesNoResultOrAToolThatDoesNotStartIsReported(string worker, bool tools)
 	{
 		string empty = Path.GetTempFileName();
-		string folder = Prepare(worker == "Do_Opti_Scilab" ? "opti.sce" : "opti.m", empty);
+		string folder = Prepare("discrete201.par", worker == "Do_Opti_Scilab" ? "opti.sce" : "opti.m", empty);
 		File.Delete(empty);
 		double[] before = Design();
 		// A result left by an earlier run is not taken.
