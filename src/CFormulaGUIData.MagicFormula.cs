@@ -19,6 +19,7 @@ partial class CFormulaGUIData
 		var openFileMF = new System.Windows.Forms.OpenFileDialog();
 		openFileMF.Filter = "Magic Formula tyre property file (*.tir)|*.tir|All files (*.*)|*.*";
 		openFileMF.FileName = "";
+		openFileMF.InitialDirectory = ConvertCharToString(MyRun->DataPath);
 
 		if(openFileMF.ShowDialog() != System.Windows.Forms.DialogResult.OK)
 			return false;
