@@ -8,16 +8,6 @@ using Xunit;
 
 public unsafe class AnalysisTests
 {
-	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
-
-	/// <summary>Types the path into Mono's file dialog and presses its Open button.</summary>
-	static void Choose(Form dialog, string path)
-	{
-		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
-		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
-		((Button)dialog.AcceptButton).PerformClick();
-	}
 
 	/// <summary>
 	/// Loads the parameter file and the test's measurements, then makes the model's own results
@@ -25,9 +15,9 @@ public unsafe class AnalysisTests
 	/// </summary>
 	static void LoadAgainstOwnResults(string parameterFile)
 	{
-		Gui.OnDialog(d => Choose(d, parameterFile));
+		Gui.ChooseFile(parameterFile);
 		Gui.Click("LoadParameterFile_Click");
-		Gui.OnDialog(d => Choose(d, Path.Combine(Data, "analysis", "target.dat")));
+		Gui.ChooseFile(Path.Combine(Gui.DataDir, "analysis", "target.dat"));
 		Gui.Click("LoadReferenceFile_Click");
 		Gui.Run(f =>
 		{
@@ -91,7 +81,7 @@ public unsafe class AnalysisTests
 	public void DesignSensitivityFindsTheRowsValueBackAndTakesItOnlyWithBestValues(bool best)
 	{
 		const int row = 2;
-		LoadAgainstOwnResults(Path.Combine(Data, "discrete201.par"));
+		LoadAgainstOwnResults(Path.Combine(Gui.DataDir, "discrete201.par"));
 		double loaded = Gui.Data.MyRun->NewDesign[row];
 		// Half to double of 0.8 times the value in 50 steps: step 25 is the loaded value.
 		Type(row, 0.8 * loaded);
@@ -139,7 +129,7 @@ public unsafe class AnalysisTests
 	{
 		const int scanned = 2;
 		const int moved = 0;
-		LoadAgainstOwnResults(Path.Combine(Data, "discrete201.par"));
+		LoadAgainstOwnResults(Path.Combine(Gui.DataDir, "discrete201.par"));
 		CheckBox[] boxes = Gui.Field<CheckBox[]>("mycheckBox");
 		Gui.Run(f =>
 		{
@@ -167,7 +157,7 @@ public unsafe class AnalysisTests
 	[Fact]
 	public void CorneringStiffnessOfTheModelIsItsFySlopeBetweenMinusAndPlusATenthDegree()
 	{
-		LoadAgainstOwnResults(Path.Combine(Data, "continuous201.par"));
+		LoadAgainstOwnResults(Path.Combine(Gui.DataDir, "continuous201.par"));
 
 		string[] lines = Analyse("CorneringStiffnessClick");
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -93,6 +94,29 @@ static class Gui
 	}
 
 	public static CFormulaGUIData Data { get { return Field<CFormulaGUIData>("MyGUIData"); } }
+
+	/// <summary>The tests' data folder, tests/data.</summary>
+	public static readonly string DataDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
+
+	/// <summary>
+	/// Answers the next file dialog with the path, typed into Mono's file name box and opened, or
+	/// cancels it when the path is null.
+	/// </summary>
+	public static void ChooseFile(string path)
+	{
+		OnDialog(dialog =>
+		{
+			if (path == null)
+			{
+				((Button)dialog.CancelButton).PerformClick();
+				return;
+			}
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = Path.GetFullPath(path);
+			((Button)dialog.AcceptButton).PerformClick();
+		});
+	}
 
 	/// <summary>
 	/// Hands the next modal window that opens (a dialog, a MessageBox) to the handler, which must

@@ -11,27 +11,10 @@ public class MagicFormulaTests
 {
 	static readonly string Tir = Path.Combine(Path.GetDirectoryName(typeof(MagicFormulaTests).Assembly.Location), "../data/mf52.tir");
 
-	// Answers the next file dialog with the file, or cancels it when file is null.
-	static void ChooseFile(string file)
-	{
-		Gui.OnDialog(dialog =>
-		{
-			object owner = dialog.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-			Func<string, object> field = name => typeof(FileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-			if (file == null)
-			{
-				((Button)field("cancelButton")).PerformClick();
-				return;
-			}
-			((ComboBox)field("fileNameComboBox")).Text = Path.GetFullPath(file);
-			((Button)field("openSaveButton")).PerformClick();
-		});
-	}
-
 	[Fact]
 	public unsafe void TirFilePutsItsCoefficientsWhereTheCurvesReadThem()
 	{
-		ChooseFile(Tir);
+		Gui.ChooseFile(Tir);
 		Gui.Click("LoadMFDataFile");
 		Assert.Equal("mf52.tir", Gui.Field<Label>("label8").Text);
 		Assert.Equal(1, Gui.Field<int>("MFDataLoaded"));
@@ -57,7 +40,7 @@ public class MagicFormulaTests
 			typeof(Form1).GetField("MFDataLoaded", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, 0);
 			Gui.Field<Label>("label8").Text = "DataFileName";
 		});
-		ChooseFile(null);
+		Gui.ChooseFile(null);
 		Gui.Click("LoadMFDataFile");
 		Assert.Equal("DataFileName", Gui.Field<Label>("label8").Text);
 		Assert.Equal(0, Gui.Field<int>("MFDataLoaded"));
@@ -75,7 +58,7 @@ public class MagicFormulaTests
 		Directory.CreateDirectory(dir);
 		byte[] path = Encoding.ASCII.GetBytes(dir + "\0");
 		Marshal.Copy(path, 0, (IntPtr)Gui.Data.MyRun->DataPath, path.Length);
-		ChooseFile(Tir);
+		Gui.ChooseFile(Tir);
 		Gui.Click("LoadMFDataFile");
 		// DefineTargetFromMF: ten load cases, rows 2, 4 and 6 active; row 2 gets 7 points.
 		string active = "";

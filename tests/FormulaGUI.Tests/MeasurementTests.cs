@@ -8,16 +8,7 @@ using Xunit;
 
 public unsafe class MeasurementTests
 {
-	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data", "measurements"));
-
-	/// <summary>Types the path into Mono's file dialog and presses its Open button.</summary>
-	static void Choose(Form dialog, string path)
-	{
-		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
-		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
-		((Button)dialog.AcceptButton).PerformClick();
-	}
+	static readonly string Data = Path.Combine(Gui.DataDir, "measurements");
 
 	static void SetDataPath(string path)
 	{
@@ -27,7 +18,7 @@ public unsafe class MeasurementTests
 
 	static void LoadMeasurements(string targetFile)
 	{
-		Gui.OnDialog(d => Choose(d, targetFile));
+		Gui.ChooseFile(targetFile);
 		Gui.Click("LoadReferenceFile_Click");
 	}
 
@@ -65,7 +56,7 @@ public unsafe class MeasurementTests
 		LoadMeasurements(Path.Combine(Data, "target.dat"));
 		double* before = Gui.Data.MyRun->MeaData;
 		string message = null;
-		Gui.OnDialog(d => Choose(d, Path.Combine(Data, "missing.dat")));
+		Gui.ChooseFile(Path.Combine(Data, "missing.dat"));
 		Gui.OnDialog(box =>
 		{
 			message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
@@ -86,7 +77,7 @@ public unsafe class MeasurementTests
 		Directory.CreateDirectory(dir);
 		foreach (string name in new[] { "tyre201.par", "Target.dat", "Fx_Fz3000.dat", "Fx_Fz5000.dat", "Fy_Fz3000.dat", "Fy_Fz5000.dat" })
 			File.Copy(Path.Combine(examples, name), Path.Combine(dir, name));
-		Gui.OnDialog(d => Choose(d, Path.Combine(dir, "tyre201.par")));
+		Gui.ChooseFile(Path.Combine(dir, "tyre201.par"));
 		Gui.Click("LoadParameterFile_Click");
 		LoadMeasurements(Path.Combine(dir, "Target.dat"));
 		Gui.Click("SaveResultFiles_Click");

@@ -11,17 +11,7 @@ using Xunit;
 /// </summary>
 public unsafe class OptimisationTests
 {
-	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
-	static readonly string Tools = Path.Combine(Data, "opti");
-
-	/// <summary>Types the path into Mono's file dialog and presses its Open button.</summary>
-	static void Choose(Form dialog, string path)
-	{
-		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
-		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
-		((Button)dialog.AcceptButton).PerformClick();
-	}
+	static readonly string Tools = Path.Combine(Gui.DataDir, "opti");
 
 	/// <summary>
 	/// Loads the parameter file (rows 0 and 2 fitted, in discrete201.par also 7) and
@@ -30,15 +20,15 @@ public unsafe class OptimisationTests
 	/// </summary>
 	static string Prepare(string parameterFile, string methodName, string method)
 	{
-		Gui.OnDialog(d => Choose(d, Path.Combine(Data, parameterFile)));
+		Gui.ChooseFile(Path.Combine(Gui.DataDir, parameterFile));
 		Gui.Click("LoadParameterFile_Click");
-		Gui.OnDialog(d => Choose(d, Path.Combine(Tools, "target.dat")));
+		Gui.ChooseFile(Path.Combine(Tools, "target.dat"));
 		Gui.Click("LoadReferenceFile_Click");
 		string folder = Path.Combine(Path.GetTempPath(), "OptimisationTests" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		File.Copy(method, Path.Combine(folder, methodName));
 		Gui.Data.Optipath = folder;
-		Gui.OnDialog(d => Choose(d, Path.Combine(folder, methodName)));
+		Gui.ChooseFile(Path.Combine(folder, methodName));
 		Gui.Click("LoadOptiMethod_Click");
 		return folder;
 	}
@@ -79,7 +69,7 @@ public unsafe class OptimisationTests
 
 		// DesignStart.dat names the measurements as seen from the optimisation folder.
 		CFormulaGUIData.ParameterSet start = CFormulaGUIData.ReadParameterFile(Path.Combine(folder, "DesignStart.dat"));
-		Assert.Equal(Data, start.DataPath);
+		Assert.Equal(Gui.DataDir, start.DataPath);
 		Assert.Contains("target opti/target.dat", File.ReadAllLines(Path.Combine(folder, "DesignStart.dat")));
 		Directory.Delete(folder, true);
 		// The method changed the second fitted row (2) and the first unfitted row (1): only the
@@ -107,7 +97,7 @@ public unsafe class OptimisationTests
 		File.Delete(empty);
 		double[] before = Design();
 		// A result left by an earlier run is not taken.
-		File.WriteAllText(Path.Combine(folder, "DesignTarget.dat"), File.ReadAllText(Path.Combine(Data, "discrete201.par")).Replace("KY 0.012 2", "KY 0.5 2"));
+		File.WriteAllText(Path.Combine(folder, "DesignTarget.dat"), File.ReadAllText(Path.Combine(Gui.DataDir, "discrete201.par")).Replace("KY 0.012 2", "KY 0.5 2"));
 		string message = null;
 		Gui.OnDialog(box =>
 		{

@@ -8,20 +8,10 @@ using Xunit;
 
 public unsafe class ParameterTests
 {
-	static readonly string Data = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "data"));
-
-	/// <summary>Types the path into Mono's file dialog and presses its Open (Save) button.</summary>
-	static void Choose(Form dialog, string path)
-	{
-		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		object owner = dialog.GetType().GetField("owner", flags).GetValue(dialog);
-		((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
-		((Button)dialog.AcceptButton).PerformClick();
-	}
 
 	static void LoadParameter(string file)
 	{
-		Gui.OnDialog(d => Choose(d, file));
+		Gui.ChooseFile(file);
 		Gui.Click("LoadParameterFile_Click");
 	}
 
@@ -44,7 +34,7 @@ public unsafe class ParameterTests
 	[Fact]
 	public void AParameterFileLoadedChangedSavedAndLoadedAgainShowsTheSameRows()
 	{
-		LoadParameter(Path.Combine(Data, "discrete201.par"));
+		LoadParameter(Path.Combine(Gui.DataDir, "discrete201.par"));
 		string[] first = Rows();
 		Assert.Equal(30, first.Length);
 		Assert.Equal("Data set version = 201", Gui.Field<Label>("label9").Text);
@@ -73,7 +63,7 @@ public unsafe class ParameterTests
 		Assert.Equal(16.0, Gui.Data.MyRun->AccParameter[27]);
 
 		string saved = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
-		Gui.OnDialog(d => Choose(d, saved));
+		Gui.ChooseFile(saved);
 		Gui.Click("SaveParameterFile_Click");
 		LoadParameter(saved);
 		File.Delete(saved);
@@ -89,11 +79,11 @@ public unsafe class ParameterTests
 		// The rows not shown (stress-limit, pressure and output mode), the data path and the
 		// coefficient line come back as loaded.
 		Assert.Equal(new[] { 1.0, 1.0, 0.0 }, new[] { Gui.Data.baseinput[30], Gui.Data.baseinput[31], Gui.Data.baseinput[32] });
-		Assert.Equal(Data, Gui.Data.ConvertCharToString(Gui.Data.MyRun->DataPath));
+		Assert.Equal(Gui.DataDir, Gui.Data.ConvertCharToString(Gui.Data.MyRun->DataPath));
 		Assert.Equal(0.5, Module1.GetDiscreteCoefficient(Gui.Data.MyRun->DiscreteFormula, 1, 3));
 
 		// A cancelled dialog leaves the rows and their fit flags.
-		Gui.OnDialog(d => ((Button)d.CancelButton).PerformClick());
+		Gui.ChooseFile(null);
 		Gui.Click("LoadParameterFile_Click");
 		Assert.Equal(second, Rows());
 		Assert.Equal(2, Gui.Data.MyRun->fit[0]);
@@ -105,7 +95,7 @@ public unsafe class ParameterTests
 	{
 		Gui.Run(f =>
 		{
-			Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Data, "continuous201.par")));
+			Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Gui.DataDir, "continuous201.par")));
 			CRMOD_K_Formula_Opti* run = Gui.Data.MyRun;
 			Assert.True(run->DiscreteFormula == null);
 			Assert.Equal(26, run->Nmodelparameter);
@@ -179,7 +169,7 @@ public unsafe class ParameterTests
 		string file = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
 		if (text != "no such file")
 			File.WriteAllText(file, text);
-		Gui.Run(f => Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Data, "continuous201.par"))));
+		Gui.Run(f => Assert.True(Gui.Data.LoadParameterFile(Path.Combine(Gui.DataDir, "continuous201.par"))));
 		CRMOD_K_Formula_Opti* run = Gui.Data.MyRun;
 		CContinusFormula* formula = run->ContinuousFormula;
 		string message = null;
@@ -196,6 +186,6 @@ public unsafe class ParameterTests
 		Assert.True(formula == run->ContinuousFormula);
 		Assert.Equal(26, run->Nmodelparameter);
 		Assert.Equal("CX", CFormulaGUIData.strarray[0]);
-		Assert.Equal(Path.Combine(Data, "continuous201.par"), Gui.Data.File1);
+		Assert.Equal(Path.Combine(Gui.DataDir, "continuous201.par"), Gui.Data.File1);
 	}
 }
