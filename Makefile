@@ -23,7 +23,7 @@ bin/GUI.chm: help/GUI.hhp help/index.html
 
 test: all
 	$(LOCK) sh -c 'dotnet build tests/FormulaGUI.Tests/FormulaGUI.Tests.csproj -o tests/bin && \
-	  cp bin/libwinstubs.so tests/bin/ && cd tests/bin && \
+	  cp bin/libwinstubs.so bin/GUI.chm tests/bin/ && cd tests/bin && \
 	  xvfb-run -a -s "-screen 0 1400x1000x24" mono $(XUNIT) FormulaGUI.Tests.dll -noshadow -xml results.xml $(TESTARGS)'
 
 run: all

@@ -2299,7 +2299,7 @@ namespace FormulaGUI{
 
         private void OpenHelpToolStrip_Click(Object sender, EventArgs e)
         {
-            Help.ShowHelp(this, "GUI.chm");
+            Help.ShowHelp(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GUI.chm"));
         }
 
 
