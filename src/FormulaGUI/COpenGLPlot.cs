@@ -687,8 +687,8 @@ namespace FormulaGUI
 
         public int Draw()
         {
-            // 16640 is the colour plus depth buffer bits; the new clear colour set below takes
-            // effect on the following clear.
+            // 16640 is the colour plus depth buffer bits, cleared to the current background.
+            Module1.glClearColor(this.ColorR, this.ColorG, this.ColorB, this.ColorA);
             Module1.glClear(16640);
             Module1.glLoadIdentity();
 
@@ -699,7 +699,6 @@ namespace FormulaGUI
 
             Module1.glOrtho(0, (double)this.pwidth, 0, (double)this.pheigth, 0, (double)this.pheigth);
 
-            Module1.glClearColor(this.ColorR, this.ColorG, this.ColorB, this.ColorA);
             Module1.glPointSize(6.0f);
 
             Module1.glDisable(2848);
@@ -810,6 +809,7 @@ namespace FormulaGUI
 
         public int Draw0()
         {
+            Module1.glClearColor(this.ColorR, this.ColorG, this.ColorB, this.ColorA);
             Module1.glClear(16640);
             Module1.glLoadIdentity();
 
@@ -820,7 +820,6 @@ namespace FormulaGUI
 
             Module1.glOrtho(0, (double)this.pwidth, 0, (double)this.pheigth, 0, (double)this.pheigth);
 
-            Module1.glClearColor(this.ColorR, this.ColorG, this.ColorB, this.ColorA);
             Module1.glPointSize(6.0f);
             Module1.glColor3f(0.0f, 1.0f, 0.0f);
             Module1.glFlush();
@@ -961,28 +960,25 @@ namespace FormulaGUI
                             if (dir == 1 || dir == 3)
                             {
                                 //userscale-----------------------------------------
+                                maxx = optidata[i + 3];
+                                minx = maxx;
                                 if (DoF != 0)
                                 {
                                     // resultdata shares the 9-double stride with optidata; [0]/[1]
                                     // are the plotted simulated forces, [3]/[5] the FST pair and
                                     // [4]/[6] the FSL pair, matching the DoPlotSim* methods.
-                                    maxx = mymax(optidata[i + 3], resultdata[i]);
-                                    minx = mymin(optidata[i + 3], resultdata[i]);
+                                    maxx = mymax(maxx, resultdata[i]);
+                                    minx = mymin(minx, resultdata[i]);
                                 }
-                                else if (DoFST != 0)
+                                if (DoFST != 0)
                                 {
-                                    maxx = mymax(optidata[i + 3], resultdata[i + 3]);
-                                    minx = mymin(optidata[i + 3], resultdata[i + 3]);
+                                    maxx = mymax(maxx, resultdata[i + 3]);
+                                    minx = mymin(minx, resultdata[i + 3]);
                                 }
-                                else if (DoFSL != 0)
+                                if (DoFSL != 0)
                                 {
-                                    maxx = mymax(optidata[i + 3], resultdata[i + 4]);
-                                    minx = mymin(optidata[i + 3], resultdata[i + 4]);
-                                }
-                                else
-                                {
-                                    maxx = optidata[i + 3];
-                                    minx = maxx;
+                                    maxx = mymax(maxx, resultdata[i + 4]);
+                                    minx = mymin(minx, resultdata[i + 4]);
                                 }
                                 //---------------------------------------------------------------
                                 if (0 == flagx)
@@ -1008,25 +1004,22 @@ namespace FormulaGUI
                             if (dir == 2 || dir == 3)
                             {
                                 //userscale-----------------------
+                                maxy = optidata[i + 4];
+                                miny = maxy;
                                 if (DoF != 0)
                                 {
-                                    maxy = mymax(optidata[i + 4], resultdata[i + 1]);
-                                    miny = mymin(optidata[i + 4], resultdata[i + 1]);
+                                    maxy = mymax(maxy, resultdata[i + 1]);
+                                    miny = mymin(miny, resultdata[i + 1]);
                                 }
-                                else if (DoFST != 0)
+                                if (DoFST != 0)
                                 {
-                                    maxy = mymax(optidata[i + 4], resultdata[i + 5]);
-                                    miny = mymin(optidata[i + 4], resultdata[i + 5]);
+                                    maxy = mymax(maxy, resultdata[i + 5]);
+                                    miny = mymin(miny, resultdata[i + 5]);
                                 }
-                                else if (DoFSL != 0)
+                                if (DoFSL != 0)
                                 {
-                                    maxy = mymax(optidata[i + 4], resultdata[i + 6]);
-                                    miny = mymin(optidata[i + 4], resultdata[i + 6]);
-                                }
-                                else
-                                {
-                                    maxy = optidata[i + 4];
-                                    miny = maxy;
+                                    maxy = mymax(maxy, resultdata[i + 6]);
+                                    miny = mymin(miny, resultdata[i + 6]);
                                 }
                                 //---------------------------------------------------------------
                                 if (0 == flagy)
@@ -1049,9 +1042,8 @@ namespace FormulaGUI
                                 }
                             }
 
-                            // The target maxima only ever grow from 0.0, so all-negative target
-                            // values leave TargetFmax or TargetPmax at 0, and DoPointTX/TY then
-                            // divide by zero.
+                            // The target maxima only ever grow from 0.0; one left at 0 is set
+                            // to 1 below, as DoPointTX/TY divide by it.
                             if (false == UserScale)
                             {
                                 double opty = resultdata[i + 8];
@@ -1069,9 +1061,11 @@ namespace FormulaGUI
                 } while (j < NumberOfFiles);
             }
             // Additional files follow the main files in PointsPerFile, TargetDirectionPerFile and
-            // optidata, so i carries on from where the main loop stopped.
+            // optidata, so i carries on from where the main loop stopped; the additional plots
+            // start there. Hidden additional files do not enter the scale.
+            this.JRange = i;
             int k3 = this.NumberOfFiles;
-            for (j = k3; j < k3 + this.NumberOfAdditionalFiles; j = j + 1)
+            for (j = k3; j < k3 + this.NumberOfAdditionalFiles && 0 != this.DoMA; j = j + 1)
             {
                 j2 = 0;
                 if (0 < PointsPerFile[j])
@@ -1083,9 +1077,6 @@ namespace FormulaGUI
                         dir = TargetDirectionPerFile[j];
                         if (dir == 1 || dir == 3)
                         {
-                            // With DoMA off, maxx and minx keep whatever the last main-file point
-                            // left (0.0 if there was none), and that value still goes into the
-                            // scale.
                             if (0 != this.DoMA)
                             {
                                 maxx = optidata[i + 3];
@@ -1199,6 +1190,14 @@ namespace FormulaGUI
             {
                 this.sydelta = 1.0;
             }
+            if (Math.Abs(this.TargetFmax) < 1E-12)
+            {
+                this.TargetFmax = 1.0;
+            }
+            if (Math.Abs(this.TargetPmax) < 1E-12)
+            {
+                this.TargetPmax = 1.0;
+            }
             // Only on the first scaling with data are the automatic limits copied into the user
             // values, so a later switch to UserScale starts from the data extent and not from the
             // ±1 defaults.
@@ -1264,8 +1263,8 @@ namespace FormulaGUI
                 }
                 while (j < this.NumberOfFiles);
             }
-            // Stores where the main files end in optidata; DoPlotMeaA and DoPlotTimeMeaA start the
-            // additional files from this offset, so DoPlotMea must have run beforehand.
+            // Stores where the main files end in optidata, as DoScale does; DoPlotMeaA and
+            // DoPlotTimeMeaA start the additional files from this offset.
             this.JRange = i;
         }
 
@@ -1275,8 +1274,7 @@ namespace FormulaGUI
             Module1.glLineWidth(this.MeaLineWA);
             if (factor > 1.001 || factor < 0.999)
             { Module1.glLineWidth(this.MeaLineW * 0.5f); }        
-            // This depends on JRange set by an earlier DoPlotMea call; if none has run yet it is 0
-            // and the additional files would read the main files' data.
+            // JRange, set by DoScale, is where the main files end in optidata.
             int j_0 = this.JRange;
 
             int j;
@@ -1538,7 +1536,7 @@ namespace FormulaGUI
             this.sxrange = range;
             this.sydelta = delta;
             this.syrange = range;
-            // Additional files are read from JRange onward, which only DoPlotMea sets.
+            // Additional files are read from JRange onward, which DoScale sets.
             int i = this.JRange;
             int k = this.NumberOfFiles;
             for (j = k; j < this.NumberOfAdditionalFiles + k; j = j + 1)
@@ -1889,8 +1887,10 @@ namespace FormulaGUI
                 } while ( i < height );
             }
             
-            pic.Save(s, ImageFormat.Bmp);
+            gp.Dispose();
             Module1.delete(pData );
+            using (pic)
+                pic.Save(s, ImageFormat.Bmp);
             
         }
 

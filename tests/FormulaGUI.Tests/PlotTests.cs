@@ -119,6 +119,47 @@ public unsafe class PlotTests
 	}
 
 	[Fact]
+	public void EveryCurveShownEntersTheScale()
+	{
+		// The sticking force of the middle point goes up to 2000 with the total force shown too.
+		sim[9 + 3] = 2000;
+		Bitmap picture = Picture(plot => plot.Set_FST(1));
+		Gui.Run(f => Plot.Set_FST(0));
+		sim[9 + 3] = 0;
+		Assert.True(Near(picture, Where(0.02, -0.1, 0.1, 300, -1000, 2000, true), Green));
+		Assert.False(Near(picture, Where(0.02, -0.1, 0.1, 300, -1000, 1000, true), Green));
+	}
+
+	[Fact]
+	public void TrackDataDrawsTheAdditionalFileFromItsOwnPoints()
+	{
+		// A main file of point 0 and an additional one of points 1 and 2, over the point index.
+		int* files = stackalloc int[] { 1, 2, 3, 3 };
+		Color blue = Color.FromArgb(0, 0, 255);
+		Bitmap picture = Picture(plot =>
+		{
+			plot.Set_MeainfoN(files);
+			plot.Set_MeainfoD(files + 2);
+			plot.Set_MeainfoA(1);
+			plot.Set_Time(1);
+			plot.Set_M(0);
+			plot.Set_MA(1);
+			plot.Set_F(0);
+			plot.Set_AdditForce(0, 0, 0, 255);
+		});
+		Gui.Run(f =>
+		{
+			Plot.Set_Time(0);
+			Plot.Set_M(1);
+			Plot.Set_MA(0);
+			Plot.Set_MeainfoA(0);
+		});
+		// Halfway from (0, 300) to (1, 1000) in Fx, from (0, -200) to (1, -1500) in Fy.
+		Assert.True(Near(picture, Where(0.5, 0, 2, 650, -1000, 1000, true), blue));
+		Assert.True(Near(picture, Where(0.5, 0, 2, -850, -1500, 1500, false), blue));
+	}
+
+	[Fact]
 	public void AHiddenCurveLeavesNoPixelsOfItsColour()
 	{
 		Bitmap picture = Picture(plot => plot.Set_F(0));
