@@ -111,9 +111,8 @@ partial class CFormulaGUIData
 		int i=1;
 		sbyte *p;
 		unsafe {
-			// Copies the first byte even when it is the terminator, so an empty C string yields a
-			// one-character string holding '\0' rather than "".
-			mm=((char) charstring[0]).ToString();
+			// An empty C string yields "".
+			mm=charstring[0] != 0 ? ((char) charstring[0]).ToString() : "";
 			for(;;)
 			{
 				p=charstring;

@@ -1249,7 +1249,8 @@ internal partial class Module1
 		*(int*)(((IntPtr)formula) + 48) = (int)Math.Ceiling(widthCellValue);
 		double exponentValue = ((double*)(((IntPtr)formulavalues) + index * 8))[0];
 		index = index + 1;
-		*(int*)(((IntPtr)formula) + 52) = (int)Math.Ceiling(exponentValue);
+		// As in the first overload, an odd or fractional exponent goes down to the even value.
+		*(int*)(((IntPtr)formula) + 52) = (int)(exponentValue - exponentValue % 2.0);
 		double limitModeValue = ((double*)(((IntPtr)formulavalues) + index * 8))[0];
 		index = index + 1;
 		*(int*)(((IntPtr)formula) + 72) = (int)Math.Ceiling(limitModeValue);
@@ -3150,16 +3151,15 @@ internal partial class Module1
 						}
 						catch (OutOfMemoryException)
 						{
-							// Fallback when the larger request fails: grow by just 8 bytes. The
-							// capacity then rises by 4 entries, not 2, so the recorded capacity
-							// runs ahead of the bytes actually held.
+							// Fallback when the larger request fails: grow by just 8 bytes, which
+							// is 2 entries.
 							IntPtr newSize = new IntPtr((int)(*__pexit_list_size * 4U + 8U));
 							IntPtr resized = Marshal.ReAllocHGlobal(new IntPtr((void*)begin), newSize);
 							// The old begin and end still describe the same block here, so their
 							// difference is the offset to carry over into the moved block.
 							end = (delegate*<void>*)((byte*)resized.ToPointer() + ((byte*)end - (byte*)begin));
 							begin = (delegate*<void>*)resized.ToPointer();
-							*__pexit_list_size = *__pexit_list_size + 4U;
+							*__pexit_list_size = *__pexit_list_size + 2U;
 						}
 					}
 					*end = func;
