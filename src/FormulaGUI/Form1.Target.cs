@@ -16,7 +16,7 @@ namespace FormulaGUI
             if (saveFileTarget.ShowDialog() == DialogResult.OK)
             {
                 double vt;
-                double.TryParse(vtbox.Text.Replace(".", ","), out vt);
+                double.TryParse(vtbox.Text.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator), out vt);
                 // The lists hold the data path's files (full paths under Mono); the target file
                 // names them relative to the data path. A file in both lists is compared in both.
                 using (var target = new StreamWriter(saveFileTarget.FileName))

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Data;
 using System.Drawing;
 using System.Threading;
@@ -1025,10 +1026,10 @@ namespace FormulaGUI{
             if (MyGUIData.DataLoaded != 0)
             {
                 string local1 = mytextBox1[currentslider].Text;
-                // Decimal points are turned into commas before parsing, so the entry is read with
-                // a comma as the decimal separator. The rewritten text is also stored back in the
-                // box.
-                string tmpcurBox1 = local1.Replace(".", ",");
+                // Decimal points are turned into the culture's decimal separator before parsing,
+                // so a point is read as a decimal point in any culture. The rewritten text is also
+                // stored back in the box.
+                string tmpcurBox1 = local1.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
                 mytextBox1[currentslider].Text = tmpcurBox1;
                 double value;
                 double.TryParse(mytextBox1[currentslider].Text, out value);
@@ -1139,8 +1140,8 @@ namespace FormulaGUI{
             int tmpversion = MyGUIData.MyRun->version;
 
             // The data set version decides how many parameter rows are shown: 201 and unknown
-            // versions show 30, 202 shows 32, 203 shows 42, and 204 shows 44. Rows are only hidden
-            // when the count shrinks and only shown when it grows.
+            // versions show 30, 202 shows 32, 203 shows 42, and 204 shows 44. Rows are hidden
+            // when the count shrinks and shown when it grows.
             switch (tmpversion)
             {
 
@@ -1161,6 +1162,7 @@ namespace FormulaGUI{
                     {
                         ShowTracks(Numberofslidersm1, Numberofsliders);
                     }
+                    HideTracks(Numberofsliders, Numberofslidersm1);
                     CurrentNumberofsliders = Numberofsliders;
                 break;
 
@@ -1171,6 +1173,7 @@ namespace FormulaGUI{
                     {
                         ShowTracks(Numberofslidersm1, Numberofsliders);
                     }
+                    HideTracks(Numberofsliders, Numberofslidersm1);
                     CurrentNumberofsliders = Numberofsliders;
                 break;
 
@@ -1181,6 +1184,7 @@ namespace FormulaGUI{
                     {
                         ShowTracks(Numberofslidersm1, Numberofsliders);
                     }
+                    HideTracks(Numberofsliders, Numberofslidersm1);
                     CurrentNumberofsliders = Numberofsliders;
                 break;
 
@@ -1802,13 +1806,13 @@ namespace FormulaGUI{
         private void ColorDialog_Click(Object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
             Color local4 = ColorDialog1.Color;
-            // The chosen colour is passed as separate A, R, G, B bytes. The dialog result is not
-            // checked, so the dialog's current colour is applied either way.
+            // The chosen colour is passed as separate A, R, G, B bytes; a cancelled dialog
+            // changes nothing.
             MyOpenGLPlot.Set_Background(local4.A, local3.R, local2.G, local1.B);
             if (MyGUIData.DataLoaded != 0)
             {
@@ -1821,7 +1825,7 @@ namespace FormulaGUI{
         private void referenceColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -1837,7 +1841,7 @@ namespace FormulaGUI{
         private void additionalColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -1853,7 +1857,7 @@ namespace FormulaGUI{
         private void totalForceColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -1869,7 +1873,7 @@ namespace FormulaGUI{
         private void stickingForceColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -1885,7 +1889,7 @@ namespace FormulaGUI{
         private void slidingForceColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -1901,7 +1905,7 @@ namespace FormulaGUI{
         private void AccuracyBoundsColor_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -2290,6 +2294,8 @@ namespace FormulaGUI{
             }
 
             local1.ShowDialog();
+            local1.Dispose();
+            if (local2.Image != null) local2.Image.Dispose();
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -2522,7 +2528,7 @@ namespace FormulaGUI{
         private void targetFunctionColor_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -2538,7 +2544,7 @@ namespace FormulaGUI{
         private void targetPointColor_Click(object sender, EventArgs e)
         {
             ColorDialog ColorDialog1 = new ColorDialog();
-            ColorDialog1.ShowDialog(this);
+            if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
             Color local1 = ColorDialog1.Color;
             Color local2 = ColorDialog1.Color;
             Color local3 = ColorDialog1.Color;
@@ -2557,31 +2563,36 @@ namespace FormulaGUI{
             int local5;
             string local9;
             local5 = local1.CurrentCellAddress.X;
-            int local6 = local1.CurrentCellAddress.Y;
+            // The load case is the edited row's place in the table, which a sorted view no longer
+            // shows in order.
+            int local6 = ((DataTable)local1.DataSource).Rows.IndexOf(((DataRowView)local1.CurrentRow.DataBoundItem).Row);
             local9 = local1.CurrentCell.Value.ToString();
-            // The edited text gets a comma as decimal separator before conversion, matching the
-            // parameter fields. Row i of kmax and amax writes element i*500.
-            local9 = local9.Replace(".", ",");
+            // The edited text gets the culture's decimal separator before conversion, matching the
+            // parameter fields; text that is no number changes nothing. Row i of kmax and amax
+            // writes element i*500.
+            local9 = local9.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            double local10;
+            if (!double.TryParse(local9, out local10)) return;
 
             switch (local5)
             {
                 case 0:
-                    MyGUIData.MyMF->Fz[local6] = System.Convert.ToDouble(local9);
+                    MyGUIData.MyMF->Fz[local6] = local10;
                     break;
                 case 1:
-                    MyGUIData.MyMF->kmax[local6 * 500] = System.Convert.ToDouble(local9);
+                    MyGUIData.MyMF->kmax[local6 * 500] = local10;
                     break;
                 case 2:
-                    MyGUIData.MyMF->amax[local6 * 500] = System.Convert.ToDouble(local9);
+                    MyGUIData.MyMF->amax[local6 * 500] = local10;
                     break;
                 case 3:
-                    MyGUIData.MyMF->gmax[local6] = System.Convert.ToDouble(local9);
+                    MyGUIData.MyMF->gmax[local6] = local10;
                     break;
                 case 4:
-                    MyGUIData.MyMF->nmax[local6] = System.Convert.ToInt32(local9);
+                    MyGUIData.MyMF->nmax[local6] = (int)local10;
                     break;
                 case 5:
-                    MyGUIData.MyMF->compute[local6] = System.Convert.ToInt32(local9);
+                    MyGUIData.MyMF->compute[local6] = (int)local10;
                     break;
             }   // end switch
         }   // end Table_CellValueChanged

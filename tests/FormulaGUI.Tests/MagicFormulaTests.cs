@@ -67,12 +67,19 @@ public class MagicFormulaTests
 			DataGridView table = (DataGridView)target.Controls[0];
 			for (int i = 0; i < table.Rows.Count; i++)
 				active += table[5, i].Value;
-			table.CurrentCell = table[4, 1];
-			table.CurrentCell.Value = "7";
-			target.Close();
+			// A cleared cell is no error.
+			try
+			{
+				table.CurrentCell = table[0, 3];
+				table.CurrentCell.Value = "";
+				table.CurrentCell = table[4, 1];
+				table.CurrentCell.Value = "7";
+			}
+			finally { target.Close(); }
 		});
 		Gui.Click("BuildTargetFromMF");
 		Assert.Equal("0101010000", active);
+		Assert.Empty(Gui.Errors);
 
 		Gui.Click("RunTargetFromMF");
 		// Loaded back: an x and a y file per active case, with its load and points; the first

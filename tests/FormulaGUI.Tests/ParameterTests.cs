@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using FormulaGUI;
 using Xunit;
@@ -13,6 +15,15 @@ public unsafe class ParameterTests
 	{
 		Gui.ChooseFile(file);
 		Gui.Click("LoadParameterFile_Click");
+	}
+
+	/// <summary>Types the text into a row's Value box and leaves it, on the UI thread.</summary>
+	static void Type(Form1 f, int row, string text)
+	{
+		TextBox box = Gui.Field<TextBox[]>("mytextBox1")[row];
+		typeof(Form1).GetMethod("localtextBox_Enter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { box, EventArgs.Empty });
+		box.Text = text;
+		typeof(Form1).GetMethod("localtextBox_Leave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { box, EventArgs.Empty });
 	}
 
 	/// <summary>Name, Value, Value*Range and DesVar of every shown row.</summary>
@@ -50,11 +61,7 @@ public unsafe class ParameterTests
 		Gui.Run(f =>
 		{
 			Gui.Field<TrackBar[]>("mytrackBar")[2].Value = 60;
-			TextBox cells = Gui.Field<TextBox[]>("mytextBox1")[27];
-			MethodInfo enter = typeof(Form1).GetMethod("localtextBox_Enter", BindingFlags.Instance | BindingFlags.NonPublic);
-			enter.Invoke(f, new object[] { cells, EventArgs.Empty });
-			cells.Text = "15.5";
-			typeof(Form1).GetMethod("localtextBox_Leave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { cells, EventArgs.Empty });
+			Type(f, 27, "15.5");
 		});
 		string[] changed = Rows();
 		Assert.Equal("KY|0,012000|0,016800|True", changed[2]);
@@ -87,6 +94,26 @@ public unsafe class ParameterTests
 		Gui.Click("LoadParameterFile_Click");
 		Assert.Equal(second, Rows());
 		Assert.Equal(2, Gui.Data.MyRun->fit[0]);
+
+		// Where the culture writes a decimal point, a typed point is one too.
+		Gui.Run(f =>
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
+			try { Type(f, 28, "9.5"); }
+			finally { Thread.CurrentThread.CurrentCulture = culture; }
+		});
+		Assert.Equal(9.5, Gui.Data.MyRun->NewDesign[28]);
+
+		// A version with fewer rows hides the rows the one before showed.
+		string file = Path.Combine(Path.GetTempPath(), "ParameterTests" + Guid.NewGuid().ToString("N") + ".par");
+		foreach (string version in new[] { "204", "202" })
+		{
+			File.WriteAllText(file, File.ReadAllText(Path.Combine(Gui.DataDir, "continuous201.par")).Replace("version 201", "version " + version) + "Extra1 0 0\nExtra2 0 0\n");
+			LoadParameter(file);
+			Assert.Equal(version == "204" ? 44 : 32, Rows().Length);
+		}
+		File.Delete(file);
 		Assert.Empty(Gui.Errors);
 	}
 
