@@ -1077,11 +1077,8 @@ namespace FormulaGUI
                         dir = TargetDirectionPerFile[j];
                         if (dir == 1 || dir == 3)
                         {
-                            if (0 != this.DoMA)
-                            {
-                                maxx = optidata[i + 3];
-                                minx = maxx;
-                            }
+                            maxx = optidata[i + 3];
+                            minx = maxx;
                             if (flagx == 0)
                             {
                                 flagx = 1;
@@ -1115,11 +1112,8 @@ namespace FormulaGUI
                         }
                         if (dir == 2 || dir == 3)
                         {
-                            if (0 != this.DoMA)
-                            {
-                                maxy = optidata[i + 4];
-                                miny = maxy;
-                            }
+                            maxy = optidata[i + 4];
+                            miny = maxy;
                             if (flagy == 0)
                             {
                                 flagy = 1;
