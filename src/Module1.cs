@@ -92,19 +92,19 @@ internal partial class Module1
 
 	internal static double supportInfinity;
 
-	internal static k.Progress.State initializedPerAppDomain;
+	internal static CrtImplementationDetails.Progress.State initializedPerAppDomain;
 
 	internal static double supportInfinityCopy;
 
 	internal static bool isDefaultDomain;
 
-	internal static k.Progress.State initializedNative;
+	internal static CrtImplementationDetails.Progress.State initializedNative;
 
 	internal static int initialized;
 
-	internal static k.Progress.State initializedVtables;
+	internal static CrtImplementationDetails.Progress.State initializedVtables;
 
-	internal static k.Progress.State initializedPerProcess;
+	internal static CrtImplementationDetails.Progress.State initializedPerProcess;
 
 	internal static uint __exit_list_size_app_domain;
 
@@ -1116,8 +1116,8 @@ internal partial class Module1
 		{
 			return 7;
 		}
-		*(int*)(((IntPtr)formula) + 780) = (int)ajq(formula, (int)lengthSize, (int)widthSize, 0.0);
-		ajc(formula);
+		*(int*)(((IntPtr)formula) + 780) = (int)AllocateMatrix(formula, (int)lengthSize, (int)widthSize, 0.0);
+		ComputeNodes(formula);
 		// The two grids are built only once. The flag at offset 68 is set to 1 afterwards, so
 		// later parameter updates reuse the grids even if the cell counts change.
 		if (*(int*)(((IntPtr)formula) + 64) != 0 && *(int*)(((IntPtr)formula) + 68) == 0)
@@ -1286,7 +1286,7 @@ internal partial class Module1
 			*(double*)(((IntPtr)formula) + 680) = ((double*)(((IntPtr)formulavalues) + index * 8))[0];
 			*(double*)(((IntPtr)formula) + 616) = ((double*)((((IntPtr)formulavalues) + 8) + index * 8))[0];
 		}
-		ajc(formula);
+		ComputeNodes(formula);
 		// Unlike the first overload, this one tests only the offset 68 flag, not offset 64, and it
 		// does not reallocate the edge buffers. It relies on those already sized by the first
 		// overload.
@@ -1438,7 +1438,7 @@ internal partial class Module1
 		}
 		*(double*)(((IntPtr)formula) + 736) = 0.0;
 		((double*)(((IntPtr)Y) + 8))[0] = 0.0;
-		ajf(formula, X, Y);
+		SolveContact(formula, X, Y);
 		int iteration;
 		int iterationCount = *(int*)(((IntPtr)formula) + 92);
 		if (iterationCount != 0)
@@ -1446,10 +1446,9 @@ internal partial class Module1
 			iteration = 0;
 			if (0 < iterationCount)
 			{
-				// The feedback gain is read at offset 616 through a retyped pointer. It is loaded
-				// in the constructor as 0.0, and only version 204 or later parameter sets
-				// overwrite it.
-				CDiscreteFormula* feedbackFactor = (CDiscreteFormula*)((IntPtr)formula + 616);
+				// The feedback gain is read at offset 616. It is loaded in the constructor as 0.0,
+				// and only version 204 or later parameter sets overwrite it.
+				double* feedbackFactor = (double*)((IntPtr)formula + 616);
 				do
 				{
 					// The output mode is set to 1 only on the final pass, so any side effects of
@@ -1458,8 +1457,8 @@ internal partial class Module1
 					{
 						*(int*)(((IntPtr)formula) + 80) = 1;
 					}
-					*(double*)(((IntPtr)formula) + 736) = -(*(double*)feedbackFactor * ((double*)(((IntPtr)Y) + 8))[0]);
-					ajf(formula, X, Y);
+					*(double*)(((IntPtr)formula) + 736) = -(*feedbackFactor * ((double*)(((IntPtr)Y) + 8))[0]);
+					SolveContact(formula, X, Y);
 					iteration = iteration + 1;
 				}
 				while (iteration < *(int*)(((IntPtr)formula) + 92));
@@ -1981,7 +1980,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static double** ajq(CDiscreteFormula* formula, int rows, int cols, double value)
+	internal unsafe static double** AllocateMatrix(CDiscreteFormula* formula, int rows, int cols, double value)
 	{
 		// A table of four-byte row pointers, as FreeMatrix and CloseDiscreteFormula read it.
 		double** matrix = (double**)malloc((uint)(rows * 4));
@@ -2002,7 +2001,7 @@ internal partial class Module1
 	/// relative to the half sizes: length nodes (760) from the leading edge +1 to the trailing
 	/// edge -1, width nodes (768) from -1 to +1. The buffers at 764, 772 and 776 stay unused.
 	/// </summary>
-	internal unsafe static void ajc(CDiscreteFormula* formula)
+	internal unsafe static void ComputeNodes(CDiscreteFormula* formula)
 	{
 		int lengthCells = *(int*)(((IntPtr)formula) + 44);
 		int widthCells = *(int*)(((IntPtr)formula) + 48);
@@ -2049,7 +2048,7 @@ internal partial class Module1
 	/// shows a role for 112, 136, 168, 176, 664, 192, 400 to 440, 672 and 680, which stay unused.
 	/// The output mode at 80 only switches the patch output, which flag 64 never enables.
 	/// </summary>
-	internal unsafe static void ajf(CDiscreteFormula* formula, double* X, double* Y)
+	internal unsafe static void SolveContact(CDiscreteFormula* formula, double* X, double* Y)
 	{
 		double pi = *(double*)(((IntPtr)formula) + 392);
 		double load = X[3];
@@ -2621,7 +2620,7 @@ internal partial class Module1
 		// An empty run: no formulas, no arrays, the 201 parameter count, and the start
 		// directory as data path.
 		byte* field = (byte*)optimizer;
-		for (int i = 0; i < 10696; i++)
+		for (int i = 0; i < sizeof(CRMOD_K_Formula_Opti); i++)
 		{
 			field[i] = 0;
 		}
@@ -2692,17 +2691,17 @@ internal partial class Module1
 
 	internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
 	{
-		throw new k.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
 	{
-		throw new k.ModuleLoadException(errorMessage, innerException);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void RegisterModuleUninitializer(System.EventHandler handler)
 	{
-		k.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+		CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	internal static void ResetInitialized()
@@ -2722,44 +2721,44 @@ internal partial class Module1
 
 	internal static void ResetInitializedVtables()
 	{
-		initializedVtables = k.Progress.State.Uninitialized;
+		initializedVtables = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetInitializedNative()
 	{
-		initializedNative = k.Progress.State.Uninitialized;
+		initializedNative = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetInitializedPerProcess()
 	{
-		initializedPerProcess = k.Progress.State.Uninitialized;
+		initializedPerProcess = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetInitializedPerAppDomain()
 	{
-		initializedPerAppDomain = k.Progress.State.Uninitialized;
+		initializedPerAppDomain = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal unsafe static void InitializeUninitializer(k.LanguageSupport* support)
+	internal unsafe static void InitializeUninitializer(CrtImplementationDetails.LanguageSupport* support)
 	{
 		// This stores the message that is reported if registering for unload events fails. It
 		// replaces the earlier load message held in the same root.
-		AssignGcRoot((co*)support, "The C++ module failed to load during registration for the unload events.\n");
+		AssignGcRoot((gcroot*)support, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(DomainUnload);
 	}
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-	internal unsafe static void InitializeLanguageSupportCore(k.LanguageSupport* support)
+	internal unsafe static void InitializeLanguageSupportCore(CrtImplementationDetails.LanguageSupport* support)
 	{
 		// This is recorded before any further setup, so later steps can tell the default domain
 		// apart from others.
 		isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
-		alo(support);
-		alp(support);
+		InitializeNativeAndPerProcess(support);
+		InitializePerAppDomain(support);
 		// The flag is set only after both setup calls return, so an unload during a failed setup
 		// does not tear anything down.
 		initialized = 1;
@@ -2788,7 +2787,7 @@ internal partial class Module1
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-	internal unsafe static void Cleanup(k.LanguageSupport* support, System.Exception innerException)
+	internal unsafe static void Cleanup(CrtImplementationDetails.LanguageSupport* support, System.Exception innerException)
 	{
 		// Cleanup runs while a load failure is already being handled. A second failure here is
 		// wrapped together with the first one, so neither is lost.
@@ -2809,20 +2808,20 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal unsafe static void alo(k.LanguageSupport* support)
+	internal unsafe static void InitializeNativeAndPerProcess(CrtImplementationDetails.LanguageSupport* support)
 	{
 		// The native and per-process stages: this module has no native code to set up.
-		initializedNative = k.Progress.State.Initialized;
-		initializedPerProcess = k.Progress.State.Initialized;
+		initializedNative = CrtImplementationDetails.Progress.State.Initialized;
+		initializedPerProcess = CrtImplementationDetails.Progress.State.Initialized;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void alp(k.LanguageSupport* support)
+	internal unsafe static void InitializePerAppDomain(CrtImplementationDetails.LanguageSupport* support)
 	{
 		// The per-app-domain stage makes the domain's exit list.
-		initializedPerAppDomain = k.Progress.State.Started;
+		initializedPerAppDomain = CrtImplementationDetails.Progress.State.Started;
 		_initatexit_app_domain();
-		initializedPerAppDomain = k.Progress.State.Initialized;
+		initializedPerAppDomain = CrtImplementationDetails.Progress.State.Initialized;
 	}
 
 	[SecurityCritical]
@@ -2875,28 +2874,28 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal unsafe static k.LanguageSupport* ConstructLanguageSupport(k.LanguageSupport* support)
+	internal unsafe static CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
 	{
-		ConstructGcRoot((co*)support);
+		ConstructGcRoot((gcroot*)support);
 		return support;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void DestroyLanguageSupport(k.LanguageSupport* support)
+	internal unsafe static void DestroyLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
 	{
-		DestroyGcRoot((co*)support);
+		DestroyGcRoot((gcroot*)support);
 	}
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-	internal unsafe static void InitializeLanguageSupport(k.LanguageSupport* support)
+	internal unsafe static void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
 	{
 		try
 		{
 			// The message is stored before setup starts, so the catch blocks below can report the
 			// stage that failed.
-			AssignGcRoot((co*)support, "The C++ module failed to load.\n");
+			AssignGcRoot((gcroot*)support, "The C++ module failed to load.\n");
 			InitializeLanguageSupportCore(support);
 		}
 		catch (System.Runtime.CompilerServices.RuntimeWrappedException)
@@ -2904,18 +2903,18 @@ internal partial class Module1
 			Cleanup(support, null);
 			// The reported text is whichever message was in the root last, set either here or by
 			// InitializeUninitializer.
-			ThrowModuleLoadException(GetGcRootString((co*)support), null);
+			ThrowModuleLoadException(GetGcRootString((gcroot*)support), null);
 		}
 		catch (System.Exception ex)
 		{
 			Cleanup(support, ex);
-			ThrowModuleLoadException(GetGcRootString((co*)support), ex);
+			ThrowModuleLoadException(GetGcRootString((gcroot*)support), ex);
 		}
 	}
 
 	[SecuritySafeCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal unsafe static co* ConstructGcRoot(co* root)
+	internal unsafe static gcroot* ConstructGcRoot(gcroot* root)
 	{
 		// This allocates an empty normal GCHandle. Its 32-bit value is kept in the first field of
 		// the root, which assumes a 32-bit process.
@@ -2926,7 +2925,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal unsafe static void DestroyGcRoot(co* root)
+	internal unsafe static void DestroyGcRoot(gcroot* root)
 	{
 		IntPtr handlePointer = new IntPtr(*(int*)(((IntPtr)root) + 0));
 		GCHandle holder = (GCHandle)handlePointer;
@@ -2938,7 +2937,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal unsafe static co* AssignGcRoot(co* root, string t)
+	internal unsafe static gcroot* AssignGcRoot(gcroot* root, string t)
 	{
 		IntPtr handlePointer = new IntPtr(*(int*)(((IntPtr)root) + 0));
 		GCHandle holder = (GCHandle)handlePointer;
@@ -2949,7 +2948,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetGcRootString(co* root)
+	internal unsafe static string GetGcRootString(gcroot* root)
 	{
 		IntPtr handlePointer = new IntPtr(*(int*)(((IntPtr)root) + 0));
 		GCHandle holder = (GCHandle)handlePointer;
@@ -2977,7 +2976,7 @@ internal partial class Module1
 		// The raw handle is cleared before the new object is stored, so readers never see a stale
 		// handle alongside a new object.
 		lockHandle = null;
-		ame(value);
+		StoreLockObject(value);
 	}
 
 	[SecuritySafeCritical]
@@ -2986,7 +2985,7 @@ internal partial class Module1
 	internal unsafe static bool IsLockInitialized()
 	{
 		// The lock counts as ready whenever the lock object is non-null.
-		return (byte)((amf() != null) ? 1 : 0) != 0;
+		return GetLockObject() != null;
 	}
 
 	[SecurityCritical]
@@ -3014,7 +3013,7 @@ internal partial class Module1
 		lockCount = count;
 		if (count == 0)
 		{
-			amg();
+			ReleaseLockObject();
 		}
 	}
 
@@ -3022,14 +3021,14 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal unsafe static void EnterLock()
 	{
-		Monitor.Enter(amf());
+		Monitor.Enter(GetLockObject());
 	}
 
 	[SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
 	internal unsafe static void ExitLock()
 	{
-		Monitor.Exit(amf());
+		Monitor.Exit(GetLockObject());
 	}
 
 	[SecurityCritical]
@@ -3065,19 +3064,19 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static void ame(object value)
+	internal static void StoreLockObject(object value)
 	{
 		lockObject = value;
 	}
 
 	[SecuritySafeCritical]
-	internal static object amf()
+	internal static object GetLockObject()
 	{
 		return lockObject;
 	}
 
 	[SecurityCritical]
-	internal static void amg()
+	internal static void ReleaseLockObject()
 	{
 		lockObject = null;
 	}
@@ -3212,7 +3211,7 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static System.ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(k.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[SecurityCritical]

@@ -55,7 +55,7 @@ struct tagPIXELFORMATDESCRIPTOR
 
 /// <summary>A root holding a 4-byte GCHandle value at 0.</summary>
 [StructLayout(LayoutKind.Explicit, Size = 4)]
-struct co
+struct gcroot
 {
 	[FieldOffset(0)] public int handle;
 }
@@ -74,7 +74,7 @@ namespace h
 }
 
 // The C++/CLI runtime's support types for the language-support code in Module1.
-namespace k
+namespace CrtImplementationDetails
 {
 	static class Progress
 	{
@@ -141,7 +141,7 @@ namespace k
 	[StructLayout(LayoutKind.Sequential)]
 	struct LanguageSupport
 	{
-		public co root;
+		public gcroot root;
 	}
 
 	class ThisModule { }

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// The discrete solver (Module1.ajq, ajc, ajf) as the program runs it: SetDiscreteParameters, then
+// The discrete solver (Module1.AllocateMatrix, ComputeNodes, SolveContact) as the program runs it: SetDiscreteParameters, then
 // CalculateDiscreteFormula, with the example parameter files.
 public unsafe class SolverTests
 {
