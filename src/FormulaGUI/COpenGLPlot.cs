@@ -157,7 +157,7 @@ namespace FormulaGUI
                 // only set after the context is created.
                 Module1.wglMakeCurrent(m_hDC, null);
                 MySetPixelFormat(m_hDC);
-                ReSizeGL((int)pwidth, (int)pheigth);
+                ReSizeGL(pwidth, pheigth);
                 InitGL();
                 BuildFont();
             }
@@ -308,7 +308,7 @@ namespace FormulaGUI
             FristUserScale = true;
         }
 
-        private void ams()
+        private void DestroyPlot()
         {
             this.DestroyOpenGLWindow();
         }
@@ -697,7 +697,7 @@ namespace FormulaGUI
             Module1.glLoadIdentity();
             // glOrthographic
 
-            Module1.glOrtho(0, (double)this.pwidth, 0, (double)this.pheigth, 0, (double)this.pheigth);
+            Module1.glOrtho(0, this.pwidth, 0, this.pheigth, 0, this.pheigth);
 
             Module1.glPointSize(6.0f);
 
@@ -818,7 +818,7 @@ namespace FormulaGUI
             Module1.glLoadIdentity();
             // glOrthographic
 
-            Module1.glOrtho(0, (double)this.pwidth, 0, (double)this.pheigth, 0, (double)this.pheigth);
+            Module1.glOrtho(0, this.pwidth, 0, this.pheigth, 0, this.pheigth);
 
             Module1.glPointSize(6.0f);
             Module1.glColor3f(0.0f, 1.0f, 0.0f);
@@ -840,10 +840,10 @@ namespace FormulaGUI
 
             ydelta = Fxdelta;
             yrange = Fxrange;
-            height = (double)this.pheigth;
-            left_offset = (double)this.poff;
-            xdelta = (double)sxdelta;
-            xrange = (double)sxrange;
+            height = this.pheigth;
+            left_offset = this.poff;
+            xdelta = sxdelta;
+            xrange = sxrange;
             Module1.glVertex2d((x * 2 / xdelta + 1 - xrange / xdelta) * 0.46 * this.pwidth + left_offset * 1.8, (y * 2.0 / ydelta + 1 - yrange / ydelta) * 0.45 * height * 0.5 + left_offset + height * 0.5);
 
         }
@@ -858,9 +858,9 @@ namespace FormulaGUI
 
             ydelta = Fydelta;
             yrange = Fyrange;
-            left_offset = (double)this.poff;
-            xdelta = (double)sydelta;
-            xrange = (double)syrange;
+            left_offset = this.poff;
+            xdelta = sydelta;
+            xrange = syrange;
             Module1.glVertex2d((x * 2 / xdelta + 1 - xrange / xdelta) * 0.46 * this.pwidth + left_offset * 1.8, (y * 2.0 / ydelta + 1 - yrange / ydelta) * 0.45 * this.pheigth * 0.5 + left_offset);
         }
 
@@ -874,9 +874,9 @@ namespace FormulaGUI
 
             ydelta = this.pheigth;
 
-            left_offset = (double)this.poff;
-            xdelta = (double)sxdelta;
-            xrange = (double)sxrange;
+            left_offset = this.poff;
+            xdelta = sxdelta;
+            xrange = sxrange;
             Module1.glVertex2d((x * 2 / xdelta + 1 - xrange / xdelta) * 0.46 * this.pwidth + left_offset * 1.8, y * 2.0 / this.TargetFmax * 0.45 * ydelta * 0.5 + left_offset + ydelta * 0.5);
 
         }
@@ -887,9 +887,9 @@ namespace FormulaGUI
         public void DoPointTY(double x, double y)
         {
             double xrange, left_offset,  xdelta;
-            left_offset = (double)this.poff;
-            xdelta = (double)sydelta;
-            xrange = (double)syrange;
+            left_offset = this.poff;
+            xdelta = sydelta;
+            xrange = syrange;
             Module1.glVertex2d((x * 2 / xdelta + 1 - xrange / xdelta) * 0.46 * this.pwidth + left_offset * 1.8, y * 2.0 / this.TargetPmax * 0.45 * this.pheigth * 0.5 + left_offset);
         }
 
@@ -917,14 +917,14 @@ namespace FormulaGUI
                 // PointsPerFile must hold at least NumberOfFiles + NumberOfAdditionalFiles
                 // entries; there is no bounds check on it or on the data pointers.
                 int* tmax_ptr = this.PointsPerFile;
-                int Num3 = NumberTotal;
+                int remaining = NumberTotal;
                 do
                 {
-                   if( *tmax_ptr > tmax) tmax = (double)*tmax_ptr;
+                   if( *tmax_ptr > tmax) tmax = *tmax_ptr;
                     tmax_ptr = tmax_ptr + 1;
-                    Num3 = Num3 - 1;
+                    remaining = remaining - 1;
                 }
-                while (Num3 > 0);
+                while (remaining > 0);
             }
             if (UserScale)
             {
@@ -1064,8 +1064,8 @@ namespace FormulaGUI
             // optidata, so i carries on from where the main loop stopped; the additional plots
             // start there. Hidden additional files do not enter the scale.
             this.JRange = i;
-            int k3 = this.NumberOfFiles;
-            for (j = k3; j < k3 + this.NumberOfAdditionalFiles && 0 != this.DoMA; j = j + 1)
+            int firstAdditional = this.NumberOfFiles;
+            for (j = firstAdditional; j < firstAdditional + this.NumberOfAdditionalFiles && 0 != this.DoMA; j = j + 1)
             {
                 j2 = 0;
                 if (0 < PointsPerFile[j])
@@ -1237,14 +1237,14 @@ namespace FormulaGUI
                             {
                                 if (iTargetTransdirPerfile == 1 || iTargetTransdirPerfile == 3)
                                 {
-                                    DoPointFX(this.optidata[i], this.optidata[i + 3] * (double)factor);
+                                    DoPointFX(this.optidata[i], this.optidata[i + 3] * factor);
                                 }
                             }
                             else if (idir == 2)
                             {
                                 if (iTargetTransdirPerfile == 2 || iTargetTransdirPerfile == 3)
                                 {
-                                    DoPointFY(this.optidata[i + 1], this.optidata[i + 4] * (double)factor);
+                                    DoPointFY(this.optidata[i + 1], this.optidata[i + 4] * factor);
                                 }
                             }
                             i = i + 9;
@@ -1269,7 +1269,7 @@ namespace FormulaGUI
             if (factor > 1.001 || factor < 0.999)
             { Module1.glLineWidth(this.MeaLineW * 0.5f); }        
             // JRange, set by DoScale, is where the main files end in optidata.
-            int j_0 = this.JRange;
+            int offset = this.JRange;
 
             int j;
             int j2;
@@ -1290,17 +1290,17 @@ namespace FormulaGUI
                         {
                             if (iTargetTransdirPerfile == 1 || iTargetTransdirPerfile == 3)
                             {
-                                DoPointFX(optidata[j_0], optidata[j_0 + 3] * (double)factor);
+                                DoPointFX(optidata[offset], optidata[offset + 3] * factor);
                             }
                         }
                         else if (idir == 2)
                         {
                             if (iTargetTransdirPerfile == 2 || iTargetTransdirPerfile == 3)
                             {
-                                DoPointFY(optidata[j_0 + 1], optidata[j_0 + 4] * (double)factor);
+                                DoPointFY(optidata[offset + 1], optidata[offset + 4] * factor);
                             }
                         }
-                        j_0 =j_0 + 9;
+                        offset =offset + 9;
                         j2 = j2 + 1;
 
                     } while (j2 < this.PointsPerFile[j]);
@@ -1811,13 +1811,13 @@ namespace FormulaGUI
             int j;
             int i;
             int height;
-            byte* pBut;
+            byte* pixel;
             byte RR;
             byte BB;
             byte GG;
-            int i2;
-            int i3;
-            int i4;
+            int bitmapRow;
+            int rowStart;
+            int bitmapRowOffset;
 
             Bitmap pic;
             // Three bytes per pixel with no row padding; this holds because the pack alignment is
@@ -1846,38 +1846,38 @@ namespace FormulaGUI
             height = this.pheigth;
             if (0 < height)
             {
-                i4 = -1;
+                bitmapRowOffset = -1;
                 do
                 {
                     // OpenGL row i goes to bitmap row height-1-i, flipping the image so its top is
                     // at the top.
-                    i2 = i4 + height;
-                    i3 = i * this.pwidth;
+                    bitmapRow = bitmapRowOffset + height;
+                    rowStart = i * this.pwidth;
                     i = i + 1;
                     j = 0;
                     if (0 < this.pwidth)
                     {
-                         // pBut points at the green byte, so [-1] is red and [1] is blue.
-                         pBut = pData + ( i3 * 3  + 1);
+                         // pixel points at the green byte, so [-1] is red and [1] is blue.
+                         pixel = pData + ( rowStart * 3  + 1);
                         do
                         {
-                            BB = pBut[1];
-                            GG = *pBut;
-                            RR = pBut[-1];
+                            BB = pixel[1];
+                            GG = *pixel;
+                            RR = pixel[-1];
                             // Pure black pixels are skipped and keep the bitmap's cleared
                             // background colour.
                             if( RR+BB+GG != 0 ) 
                              {
                                  Color col2= Color.FromArgb(RR,GG,BB);
-                                 pic.SetPixel(j,i2,col2);
+                                 pic.SetPixel(j,bitmapRow,col2);
                              }
                             j = j + 1;
-                            pBut = pBut + 3;
+                            pixel = pixel + 3;
                         } while (j < this.pwidth);
                     }
 
                     height = this.pheigth;
-                    i4--;
+                    bitmapRowOffset--;
                 } while ( i < height );
             }
             
@@ -1922,7 +1922,7 @@ namespace FormulaGUI
                     }
                     while (*ptr != 0);
                 }
-                Module1.glCallLists((int)(ptr - @string), 5121, (void*)@string);
+                Module1.glCallLists((int)(ptr - @string), 5121, @string);
                 Module1.glPopAttrib();
                 i = 1;
             }
@@ -1956,7 +1956,7 @@ namespace FormulaGUI
             this.OpenGLWindow.Y = 0;
             this.OpenGLWindow.Width = this.pwidth;
             this.OpenGLWindow.Height = this.pheigth;
-            Module1.glViewport(0, 0, (int)this.pwidth, (int)this.pheigth);
+            Module1.glViewport(0, 0, this.pwidth, this.pheigth);
             Module1.glMatrixMode(5889);
             Module1.glLoadIdentity();
             Module1.gluPerspective(45.0, (double)this.pwidth / (double)this.pheigth, 0.10000000149011612, 100);
@@ -1999,11 +1999,11 @@ namespace FormulaGUI
         /// Only the explicit Dispose path destroys the window; this class declares no finaliser and
         /// does not release the GL context.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
-                this.ams();
+                this.DestroyPlot();
             }
         }
 
