@@ -146,14 +146,14 @@ partial class CFormulaGUIData
 		}
 		if (set.Continuous)
 		{
-			CContinusFormula* continuous = Module1.ConstructContinuousFormula((CContinusFormula*)Module1.@new(304u));
+			CContinusFormula* continuous = Module1.ConstructContinuousFormula((CContinusFormula*)Module1.@new((uint)sizeof(CContinusFormula)));
 			*(int*)((IntPtr)continuous + 8) = set.Version;
 			Module1.SetContinuousParameters(continuous, run->NewDesign, set.Count);
 			run->ContinuousFormula = continuous;
 		}
 		else
 		{
-			CDiscreteFormula* discrete = Module1.ConstructDiscreteFormula((CDiscreteFormula*)Module1.@new(1080u));
+			CDiscreteFormula* discrete = Module1.ConstructDiscreteFormula((CDiscreteFormula*)Module1.@new((uint)sizeof(CDiscreteFormula)));
 			*(int*)((IntPtr)discrete + 88) = set.Version;
 			Module1.SetDiscreteParameters(discrete, run->NewDesign, set.Count);
 			// The constructor leaves the coefficients unset: those the file does not name are 0.

@@ -24,24 +24,24 @@ partial class CFormulaGUIData
 	{
 		// Each native object is freed again if its constructor throws, and a null allocation
 		// leaves the member null.
-		CRMOD_K_Formula_Opti* run=(CRMOD_K_Formula_Opti*)Module1.@new(10696u);
+		CRMOD_K_Formula_Opti* run=(CRMOD_K_Formula_Opti*)Module1.@new((uint)sizeof(CRMOD_K_Formula_Opti));
 		try
 		{
 			MyRun=run!=null ? Module1.ConstructFormulaOpti(run) : null;
 		}
 		catch
 		{
-			Module1.delete((void*)run);
+			Module1.delete(run);
 			throw;
 		}
-		CMF5p2* mf=(CMF5p2*)Module1.@new(405840u);
+		CMF5p2* mf=(CMF5p2*)Module1.@new((uint)sizeof(CMF5p2));
 		try
 		{
 			MyMF=mf!=null ? Module1.ConstructMagicFormula(mf) : null;
 		}
 		catch
 		{
-			Module1.delete((void*)mf);
+			Module1.delete(mf);
 			throw;
 		}
 		// Each buffer holds 150 doubles, uninitialised, and nothing here frees them.
@@ -80,10 +80,9 @@ partial class CFormulaGUIData
 
 		if(openFileOptimisationMethod.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 		{
-                    string str1 = openFileOptimisationMethod.FileName;
-                    File2=(str1);
+                    File2=openFileOptimisationMethod.FileName;
 		    // With no backslash, LastIndexOf gives -1 and the whole path is kept as the name.
-		    index = (str1.LastIndexOf(@"\"));
+		    index = File2.LastIndexOf(@"\");
                     OptiMethodFile = File2.Substring(index + 1);
 			return true;
 		}
@@ -91,7 +90,6 @@ partial class CFormulaGUIData
 	}
 	unsafe public bool SaveGraphis()
 	{
-		string str1;
 		var SaveFileBitmap = new System.Windows.Forms.SaveFileDialog();
 
 		SaveFileBitmap.Filter = "graphics file (*.bmp)|*.bmp|All files (*.*)|*.*";
@@ -99,20 +97,19 @@ partial class CFormulaGUIData
 
 		if(SaveFileBitmap.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 		{
-			str1 = SaveFileBitmap.FileName;
-			File4 = (str1);
+			File4 = SaveFileBitmap.FileName;
 			return true;
 		}
 		return false;
 	}
 	unsafe public string ConvertCharToString(sbyte *charstring)
 	{
-		string mm;
+		string text;
 		int i=1;
 		sbyte *p;
 		unsafe {
 			// An empty C string yields "".
-			mm=charstring[0] != 0 ? ((char) charstring[0]).ToString() : "";
+			text=charstring[0] != 0 ? ((char) charstring[0]).ToString() : "";
 			for(;;)
 			{
 				p=charstring;
@@ -122,12 +119,12 @@ partial class CFormulaGUIData
 				// quadratic in the string length. Each byte is widened straight to a char, so only
 				// single-byte characters come through unchanged.
 				if(i < (p-charstring))
-					mm += ((char) charstring[i]).ToString();
+					text += ((char) charstring[i]).ToString();
 				else
 					break;  // Nothing any more.
 				i++;
 			}
 		}
-		return mm;
+		return text;
 	}
 }
