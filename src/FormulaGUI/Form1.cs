@@ -137,8 +137,7 @@ namespace FormulaGUI{
             // The GUI data object and the native run structure both keep a parameter count, and
             // the two must agree.
             MyGUIData.MyRun->Nmodelparameter = Nmodelparameter201;
-            _iobuf* tmpLOGFILE = LOGFILE;
-            MyGUIData.MyRun->LOGFILE = tmpLOGFILE;
+            MyGUIData.MyRun->LOGFILE = LOGFILE;
 
             // All 44 rows are created once. Later parameter versions only show or hide them and
             // never create or remove them.
@@ -184,7 +183,7 @@ namespace FormulaGUI{
         }
 
 
-        private void amt()
+        private void DisposeComponents()
         {
             IContainer components1 = components;
             if (components1 != null)
@@ -2621,13 +2620,13 @@ namespace FormulaGUI{
         /// this method.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
-                    amt();
+                    DisposeComponents();
                 }
                 finally
                 {
