@@ -193,26 +193,26 @@ namespace FormulaGUI{
 
         public void ShowTrack(int i)
         {
-            TrackBar tmptrackBar = mytrackBar[i];
+            TrackBar trackBar = mytrackBar[i];
             localtextBox = mytextBox[i];
-            localtrackBar = tmptrackBar;
-            localtextBox.Text =  "" + tmptrackBar.Value;
+            localtrackBar = trackBar;
+            localtextBox.Text =  "" + trackBar.Value;
         }
 
         unsafe public void SetChangedValues(int i)
         {
             if (MyGUIData.DataLoaded != 0)
             {
-                double local1 = mytrackBar[i].Value;
-                double local2;
-                double.TryParse(mytextBox1[i].Text, out local2);
+                double position = mytrackBar[i].Value;
+                double baseValue;
+                double.TryParse(mytextBox1[i].Text, out baseValue);
                 // The slider position 0..100 maps linearly to a factor of 0.5..2.0 on the base
                 // value in mytextBox1. For example, 0 gives 0.5, 100 gives 2.0, and the default 33
                 // gives 0.995. With a base of 200 and the slider at 33, the new design value is
                 // 199.0. An unparsable base value reads as 0, so the result is 0.
-                double local3 = (local1 * 3.0 / 200.0 + 0.5) * local2;
-                MyGUIData.MyRun->NewDesign[i] = local3;
-                mytextBox2[i].Text = myToString(local3);
+                double newDesign = (position * 3.0 / 200.0 + 0.5) * baseValue;
+                MyGUIData.MyRun->NewDesign[i] = newDesign;
+                mytextBox2[i].Text = myToString(newDesign);
                 // ReDrawOpenGL is cleared during bulk updates such as loading a parameter file.
                 // Otherwise every single field change would trigger a full model evaluation and
                 // redraw.
@@ -230,9 +230,9 @@ namespace FormulaGUI{
             {
                 for (int k = 0; k < CurrentNumberofsliders; k++)
                 {
-                    double local1 = MyGUIData.MyRun->NewDesign[k];
-                    mytextBox1[k].Text = myToString(local1);
-                    mytextBox2[k].Text = myToString(local1);
+                    double design = MyGUIData.MyRun->NewDesign[k];
+                    mytextBox1[k].Text = myToString(design);
+                    mytextBox2[k].Text = myToString(design);
                 }
 
                 if (ReDrawOpenGL != 0)
@@ -253,16 +253,16 @@ namespace FormulaGUI{
             }
             else
             {
-                int local1;
+                int clamped;
                 if (i <= 100)
                 {
-                    local1 = i;
+                    clamped = i;
                 }
                 else
                 {
-                    local1 = 100;
+                    clamped = 100;
                 }
-                i = local1;
+                i = clamped;
             }
             mytrackBar[j].Value = i;
         }
@@ -415,15 +415,15 @@ namespace FormulaGUI{
             // Ignored when currentslider is outside the rows of the loaded version.
             if (k >= 0 && k <= Numberofsliders - 1)
             {
-                double local1;
-                double.TryParse(mytextBox1[k].Text, out local1);
+                double baseValue;
+                double.TryParse(mytextBox1[k].Text, out baseValue);
                 // The default sensitivity range is half to double the current base value. For a
                 // base of 4, rangemin is 2 and rangemax is 8. Clearing setrange makes Ranges_Click
                 // recompute these defaults.
                 islider = 50;
                 setrange = 0;
-                Set_rangemin(local1*0.5);
-                Set_rangemax(local1*2.0);
+                Set_rangemin(baseValue*0.5);
+                Set_rangemax(baseValue*2.0);
                 Set_islider(islider);
             }
         }
@@ -436,12 +436,12 @@ namespace FormulaGUI{
             int k = currentslider;
             if (k >= 0 && k <= Numberofsliders - 1)
             {
-                double local1;
-                double.TryParse(mytextBox1[k].Text, out local1);
+                double baseValue;
+                double.TryParse(mytextBox1[k].Text, out baseValue);
                 islider = 50;
                 setrange = 0;
-                Set_rangemin(local1 * 0.5);
-                Set_rangemax(local1 * 2.0);
+                Set_rangemin(baseValue * 0.5);
+                Set_rangemax(baseValue * 2.0);
                 Set_islider(islider);
             }
         }
@@ -880,8 +880,8 @@ namespace FormulaGUI{
         // conversion of the double to a string optimizes the displayed precision
         private string myToString(double value)
         {
-            double local1 = Math.Abs(value);
-            if (local1 < 10000.0 && local1 > 0.0001)
+            double magnitude = Math.Abs(value);
+            if (magnitude < 10000.0 && magnitude > 0.0001)
             {
                 double d1 = value;
                 return d1.ToString("f6");
@@ -896,12 +896,12 @@ namespace FormulaGUI{
 
         unsafe private void localtrackBar_Scroll(Object sender, EventArgs e)
         {
-            TrackBar tmptrackBar = (TrackBar)sender;
-            localtrackBar = tmptrackBar;
+            TrackBar trackBar = (TrackBar)sender;
+            localtrackBar = trackBar;
             int parsetmp;
             // The sender's Text carries the row index. An unparsable text gives 0, so row 0's box
             // would be updated.
-            int.TryParse(tmptrackBar.Text,out parsetmp);
+            int.TryParse(trackBar.Text,out parsetmp);
             // Only mirrors the slider position into the small box. The model itself is
             // re-evaluated through the box's TextChanged handler.
             ShowTrack(parsetmp);
@@ -917,9 +917,9 @@ namespace FormulaGUI{
         private void localtrackBar_Enter(Object sender, EventArgs e)
         {
             int index;
-            TrackBar tmptrackBar = (TrackBar)sender;
-            localtrackBar = tmptrackBar;
-            int.TryParse(tmptrackBar.Text, out index);
+            TrackBar trackBar = (TrackBar)sender;
+            localtrackBar = trackBar;
+            int.TryParse(trackBar.Text, out index);
             // The highlight moves only when focus reaches a different row. Clearing setrange makes
             // the next Ranges dialog derive its bounds from the new row.
             if (index != currentslider)
@@ -943,22 +943,22 @@ namespace FormulaGUI{
         {
             if (MyGUIData.DataLoaded != 0)
             {
-                int local1;
-                TextBox tmptextbox = (TextBox)sender;
-                localtextBox = tmptextbox;
-                int local3;
+                int row;
+                TextBox box = (TextBox)sender;
+                localtextBox = box;
+                int position;
                 // A non-numeric entry parses as 0 and moves the slider to its minimum. SetSlider
                 // clamps values above 100.
-                int.TryParse(tmptextbox.Text, out local3);
-                int.TryParse(localtextBox.Name, out local1);
-                SetSlider(local3, local1);
+                int.TryParse(box.Text, out position);
+                int.TryParse(localtextBox.Name, out row);
+                SetSlider(position, row);
                 // Runs after SetSlider so that NewDesign is computed from the clamped position,
                 // not from the raw text.
-                SetChangedValues(local1);
+                SetChangedValues(row);
                 MyOpenGLPlot.Draw();
                 double value = MyGUIData.MyRun->TargetValue;
                 label1.Text = "TargetValue = " + value.ToString("f6");
-                currentslider = local1;
+                currentslider = row;
             }
         }   // end localtextBox_Edit
 
@@ -967,40 +967,40 @@ namespace FormulaGUI{
         {
             if (MyGUIData.DataLoaded != 0)
             {
-                int local1;
-                CheckBox tmpcheckbox = (CheckBox)sender;
-                localcheckBox = tmpcheckbox;
-                int.TryParse(tmpcheckbox.Name, out local1);
-                Color local2;
-                Color local3 = Color.White;
-                mytextBox1[currentslider].BackColor = local3;
-                local2 = Color.LightSkyBlue;
-                mytextBox1[local1].BackColor = local2;
-                currentslider = local1;
+                int row;
+                CheckBox checkBox = (CheckBox)sender;
+                localcheckBox = checkBox;
+                int.TryParse(checkBox.Name, out row);
+                Color highlightColor;
+                Color normalColor = Color.White;
+                mytextBox1[currentslider].BackColor = normalColor;
+                highlightColor = Color.LightSkyBlue;
+                mytextBox1[row].BackColor = highlightColor;
+                currentslider = row;
                 // Checked marks the parameter as a design variable with fit code 2, and unchecked
                 // sets it to 0. Indices outside 0..Nmodelparameter-1 are ignored.
                 if (localcheckBox.CheckState == CheckState.Checked)
                 {
-                    CRMOD_K_Formula_Opti* local4;
-                    local4 = MyGUIData.MyRun;
-                    if (local1 > -1)
+                    CRMOD_K_Formula_Opti* run;
+                    run = MyGUIData.MyRun;
+                    if (row > -1)
                     {
-                        if (local1 < local4->Nmodelparameter)
+                        if (row < run->Nmodelparameter)
                         {
-                            local4->fit[local1] = 2;
+                            run->fit[row] = 2;
                         }
                     }
                 }
 
                 if (localcheckBox.CheckState == CheckState.Unchecked)
                 {
-                    CRMOD_K_Formula_Opti* local5;
-                    local5 = MyGUIData.MyRun;
-                    if (local1 > -1)
+                    CRMOD_K_Formula_Opti* run;
+                    run = MyGUIData.MyRun;
+                    if (row > -1)
                     {
-                        if (local1 < local5->Nmodelparameter)
+                        if (row < run->Nmodelparameter)
                         {
-                            local5->fit[local1] = 0;
+                            run->fit[row] = 0;
                         }
                     }
                 }
@@ -1024,12 +1024,11 @@ namespace FormulaGUI{
         {
             if (MyGUIData.DataLoaded != 0)
             {
-                string local1 = mytextBox1[currentslider].Text;
+                string text = mytextBox1[currentslider].Text;
                 // Decimal points are turned into the culture's decimal separator before parsing,
                 // so a point is read as a decimal point in any culture. The rewritten text is also
                 // stored back in the box.
-                string tmpcurBox1 = local1.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-                mytextBox1[currentslider].Text = tmpcurBox1;
+                mytextBox1[currentslider].Text = text.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
                 double value;
                 double.TryParse(mytextBox1[currentslider].Text, out value);
                 // The typed value goes into NewDesign and Value*Range directly, without the slider factor.
@@ -1048,9 +1047,9 @@ namespace FormulaGUI{
             if (MyGUIData.DataLoaded != 0)
             {
                 int index;
-                TextBox tmptextbox = (TextBox)sender;
-                localtextBox = tmptextbox;
-                int.TryParse(tmptextbox.Name,out index);
+                TextBox box = (TextBox)sender;
+                localtextBox = box;
+                int.TryParse(box.Name,out index);
                 Color color;
                 Color color1 = Color.White;
                 mytextBox1[currentslider].BackColor = color1;
