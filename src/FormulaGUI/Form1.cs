@@ -461,8 +461,7 @@ namespace FormulaGUI{
 
         private void InitializeComponent()
         {
-            Type local289 = typeof(Form1);
-            System.ComponentModel.ComponentResourceManager local290 = new System.ComponentModel.ComponentResourceManager(local289);
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
 
             menuStrip1 = new MenuStrip();
             toolStripMenuItem1 = new ToolStripMenuItem();
@@ -859,7 +858,7 @@ namespace FormulaGUI{
             Controls.Add(this.progressBar1);
             HelpButton = true;
 
-            Icon = (System.Drawing.Icon)local290.GetObject("$this.Icon");
+            Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
             MainMenuStrip = menuStrip1;
             Name = "Form1";
             SizeGripStyle = SizeGripStyle.Show;
@@ -1076,18 +1075,12 @@ namespace FormulaGUI{
             {
                 // The plot receives pointers into the native run data, not copies. Set_* must
                 // therefore be called again after every reload.
-                double* tmpMeadata = MyGUIData.MyRun->MeaData;
-                MyOpenGLPlot.Set_MeaData(tmpMeadata);
-                double* tmpsimdata = MyGUIData.MyRun->SimData;
-                MyOpenGLPlot.Set_SimData(tmpsimdata);
-                int* tmpinfoD = MyGUIData.MyRun->MeainfoD;
-                MyOpenGLPlot.Set_MeainfoD(tmpinfoD);
-                int* tmpinfoN = MyGUIData.MyRun->MeainfoN;
-                MyOpenGLPlot.Set_MeainfoN(tmpinfoN);
-                int tmpMeainfoF = MyGUIData.MyRun->MeainfoF;
-                MyOpenGLPlot.Set_MeainfoF(tmpMeainfoF);
-                int tmpMeainfoA = MyGUIData.MyRun->MeainfoA;
-                MyOpenGLPlot.Set_MeainfoA(tmpMeainfoA);
+                MyOpenGLPlot.Set_MeaData(MyGUIData.MyRun->MeaData);
+                MyOpenGLPlot.Set_SimData(MyGUIData.MyRun->SimData);
+                MyOpenGLPlot.Set_MeainfoD(MyGUIData.MyRun->MeainfoD);
+                MyOpenGLPlot.Set_MeainfoN(MyGUIData.MyRun->MeainfoN);
+                MyOpenGLPlot.Set_MeainfoF(MyGUIData.MyRun->MeainfoF);
+                MyOpenGLPlot.Set_MeainfoA(MyGUIData.MyRun->MeainfoA);
                 MyOpenGLPlot.Set_FileName1(MyGUIData.File1);
                 MyOpenGLPlot.Set_FileName2(MyGUIData.File2);
                 MyOpenGLPlot.Set_FileName3(MyGUIData.File3);
@@ -1129,18 +1122,15 @@ namespace FormulaGUI{
 
             MyGUIData.LoadParameter();
 
-            CFormulaGUIData tmpMyGUIData = MyGUIData;
-            string tmpstr = tmpMyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath);
             // The data file's directory becomes the working directory. Relative paths, for example
             // the target file search, then resolve there.
-            Directory.SetCurrentDirectory(tmpstr);
+            Directory.SetCurrentDirectory(MyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath));
             label8.Text = MyGUIData.JobTitle;
-            int tmpversion = MyGUIData.MyRun->version;
 
             // The data set version decides how many parameter rows are shown: 201 and unknown
             // versions show 30, 202 shows 32, 203 shows 42, and 204 shows 44. Rows are hidden
             // when the count shrinks and shown when it grows.
-            switch (tmpversion)
+            switch (MyGUIData.MyRun->version)
             {
 
                 case 201:
