@@ -1253,20 +1253,20 @@ namespace FormulaGUI{
 
         private void SelectResults_Click(Object sender, EventArgs e)
         {
-            Form local1 = new Form();
+            Form dialog = new Form();
             ResultStepBox = new CheckedListBox();
-            Button local2 = new Button();
-            local1.Location = new Point(220, 112);
-            local1.Size = new Size(290, 200);
-            local1.MaximumSize = new Size(290, 370);
-            local1.MinimumSize = new Size(290, 200);
-            local1.MaximizeBox = false;
-            local1.MinimizeBox = false;
-            local1.ShowIcon = false;
-            local1.SizeGripStyle = SizeGripStyle.Hide;
-            local1.StartPosition = FormStartPosition.Manual;
-            local1.Font = MyFont;
-            local1.Text = "SelectComponents";
+            Button closeButton = new Button();
+            dialog.Location = new Point(220, 112);
+            dialog.Size = new Size(290, 200);
+            dialog.MaximumSize = new Size(290, 370);
+            dialog.MinimumSize = new Size(290, 200);
+            dialog.MaximizeBox = false;
+            dialog.MinimizeBox = false;
+            dialog.ShowIcon = false;
+            dialog.SizeGripStyle = SizeGripStyle.Hide;
+            dialog.StartPosition = FormStartPosition.Manual;
+            dialog.Font = MyFont;
+            dialog.Text = "SelectComponents";
 
 
             ResultStepBox.Location = new Point(5, 15);
@@ -1276,116 +1276,116 @@ namespace FormulaGUI{
             ResultStepBox.SelectionMode = SelectionMode.One;
             ResultStepBox.SelectedIndexChanged += new System.EventHandler(ResultStepBox_SelectedIndexChanged);
 
-            local2.Location = new Point(220, 15);
-            local2.Size = new Size(50, 23);
-            local2.Text = "Close";
-            local2.DialogResult = DialogResult.OK;
+            closeButton.Location = new Point(220, 15);
+            closeButton.Size = new Size(50, 23);
+            closeButton.Text = "Close";
+            closeButton.DialogResult = DialogResult.OK;
 
-            string local3 = "Reference Force F (Measurement)";
+            string referenceItem = "Reference Force F (Measurement)";
             // The item order here fixes the indices 0..9 used in
             // ResultStepBox_SelectedIndexChanged. Both lists must change together.
             if (MyOpenGLPlot.Get_M() != 0)
             {
-                ResultStepBox.Items.Add(local3, CheckState.Checked);
+                ResultStepBox.Items.Add(referenceItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local3, CheckState.Unchecked);
+                ResultStepBox.Items.Add(referenceItem, CheckState.Unchecked);
             }
 
-            string local4 = "Additional Reference";
+            string additionalItem = "Additional Reference";
             if (MyOpenGLPlot.Get_MA() != 0)
             {
-                ResultStepBox.Items.Add(local4, CheckState.Checked);
+                ResultStepBox.Items.Add(additionalItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local4, CheckState.Unchecked);
+                ResultStepBox.Items.Add(additionalItem, CheckState.Unchecked);
             }
 
-            string local5 = "Total Force F";
+            string totalForceItem = "Total Force F";
             if (MyOpenGLPlot.Get_F() != 0)
             {
-                ResultStepBox.Items.Add(local5, CheckState.Checked);
+                ResultStepBox.Items.Add(totalForceItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local5, CheckState.Unchecked);
+                ResultStepBox.Items.Add(totalForceItem, CheckState.Unchecked);
             }
 
-            string local6 = "Sticking Force F";
+            string stickingForceItem = "Sticking Force F";
             if (MyOpenGLPlot.Get_FST() != 0)
             {
-                ResultStepBox.Items.Add(local6, CheckState.Checked);
+                ResultStepBox.Items.Add(stickingForceItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local6, CheckState.Unchecked);
+                ResultStepBox.Items.Add(stickingForceItem, CheckState.Unchecked);
             }
 
-            string local7 = "Sliding Force F";
+            string slidingForceItem = "Sliding Force F";
             if (MyOpenGLPlot.Get_FSL() != 0)
             {
-                ResultStepBox.Items.Add(local7, CheckState.Checked);
+                ResultStepBox.Items.Add(slidingForceItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local7, CheckState.Unchecked);
+                ResultStepBox.Items.Add(slidingForceItem, CheckState.Unchecked);
             }
 
-            string local8 = "Accuracy bounds";
+            string boundsItem = "Accuracy bounds";
             if (MyOpenGLPlot.Get_RANGE() != 0)
             {
-                ResultStepBox.Items.Add(local8, CheckState.Checked);
+                ResultStepBox.Items.Add(boundsItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local8, CheckState.Unchecked);
+                ResultStepBox.Items.Add(boundsItem, CheckState.Unchecked);
             }
 
-            string local9 = "Plot Legend";
+            string legendItem = "Plot Legend";
             if (MyOpenGLPlot.Get_Files() != 0)
             {
-                ResultStepBox.Items.Add(local9, CheckState.Checked);
+                ResultStepBox.Items.Add(legendItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local9, CheckState.Unchecked);
+                ResultStepBox.Items.Add(legendItem, CheckState.Unchecked);
             }
 
-            string local10 = "Track Data";
+            string trackDataItem = "Track Data";
             if (MyOpenGLPlot.Get_Time() != 0)
             {
-                ResultStepBox.Items.Add(local10, CheckState.Checked);
+                ResultStepBox.Items.Add(trackDataItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local10, CheckState.Unchecked);
+                ResultStepBox.Items.Add(trackDataItem, CheckState.Unchecked);
             }
 
-            string local11 = "Target Function";
+            string targetFunctionItem = "Target Function";
             if (MyOpenGLPlot.Get_TargetF() != 0)
             {
-                ResultStepBox.Items.Add(local11, CheckState.Checked);
+                ResultStepBox.Items.Add(targetFunctionItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local11, CheckState.Unchecked);
+                ResultStepBox.Items.Add(targetFunctionItem, CheckState.Unchecked);
             }
 
-            string local12 = "Target Values";
+            string targetValuesItem = "Target Values";
             if (MyOpenGLPlot.Get_TargetP() != 0)
             {
-                ResultStepBox.Items.Add(local12, CheckState.Checked);
+                ResultStepBox.Items.Add(targetValuesItem, CheckState.Checked);
             }
             else
             {
-                ResultStepBox.Items.Add(local12, CheckState.Unchecked);
+                ResultStepBox.Items.Add(targetValuesItem, CheckState.Unchecked);
             }
 
-            local1.Controls.Add(this.ResultStepBox);
-            local1.Controls.Add(local2);
-            local1.ShowDialog();
+            dialog.Controls.Add(this.ResultStepBox);
+            dialog.Controls.Add(closeButton);
+            dialog.ShowDialog();
 
             if (MyGUIData.DataLoaded != 0)
             {
@@ -1408,18 +1408,18 @@ namespace FormulaGUI{
                 FyBox = new ListBox();
                 Files = new ListBox();
 
-                Label local1 = new Label();
-                Label local2 = new Label();
-                Label local3 = new Label();
-                Label local4 = new Label();
-                Label local5 = new Label();
+                Label dataFilesLabel = new Label();
+                Label fxLabel = new Label();
+                Label fyLabel = new Label();
+                Label vtLabel = new Label();
+                Label extensionLabel = new Label();
 
-                Button local6 = new Button();
-                Button local7 = new Button();
-                Button local8 = new Button();
-                Button local9 = new Button();
-                Button local10 = new Button();
-                Button local11 = new Button();
+                Button addFxButton = new Button();
+                Button delFxButton = new Button();
+                Button addFyButton = new Button();
+                Button delFyButton = new Button();
+                Button createButton = new Button();
+                Button loadButton = new Button();
 
                 target.Location = new Point(220, 112);
                 target.Size = new Size(480, 320);
@@ -1433,25 +1433,25 @@ namespace FormulaGUI{
                 target.Font = MyFont;
                 target.Text = "SelectReferenceDataFiles";
 
-                local1.Location = new Point(5, 5);
-                local1.Size = new Size(100, 20);
-                local1.Text = "DataFiles";
+                dataFilesLabel.Location = new Point(5, 5);
+                dataFilesLabel.Size = new Size(100, 20);
+                dataFilesLabel.Text = "DataFiles";
 
-                local2.Location = new Point(265, 5);
-                local2.Size = new Size(100, 20);
-                local2.Text = "Selected Fx";
+                fxLabel.Location = new Point(265, 5);
+                fxLabel.Size = new Size(100, 20);
+                fxLabel.Text = "Selected Fx";
 
-                local3.Location = new Point(265, 135);
-                local3.Size = new Size(100, 20);
-                local3.Text = "Selected Fy";
+                fyLabel.Location = new Point(265, 135);
+                fyLabel.Size = new Size(100, 20);
+                fyLabel.Text = "Selected Fy";
 
-                local4.Location = new Point(350, 262);
-                local4.Size = new Size(30, 20);
-                local4.Text = "VT =";
+                vtLabel.Location = new Point(350, 262);
+                vtLabel.Size = new Size(30, 20);
+                vtLabel.Text = "VT =";
 
-                local5.Location = new Point(240, 262);
-                local5.Size = new Size(55, 20);
-                local5.Text = "extension";
+                extensionLabel.Location = new Point(240, 262);
+                extensionLabel.Size = new Size(55, 20);
+                extensionLabel.Text = "extension";
 
                 Files.Location = new Point(5, 20);
                 Files.Size = new Size(200, 225);
@@ -1473,35 +1473,35 @@ namespace FormulaGUI{
                 FyBox.ScrollAlwaysVisible = true;
                 FyBox.SelectionMode = SelectionMode.MultiExtended;
 
-                local6.Location = new Point(217, 50);
-                local6.Size = new Size(40, 23);
-                local6.Text = "Add";
-                local6.Click += new System.EventHandler(BuildTarget_AddFx);
+                addFxButton.Location = new Point(217, 50);
+                addFxButton.Size = new Size(40, 23);
+                addFxButton.Text = "Add";
+                addFxButton.Click += new System.EventHandler(BuildTarget_AddFx);
 
-                local7.Location = new Point(217, 75);
-                local7.Size = new Size(40, 23);
-                local7.Text = "Del";
-                local7.Click += new System.EventHandler(BuildTarget_DelFx);
+                delFxButton.Location = new Point(217, 75);
+                delFxButton.Size = new Size(40, 23);
+                delFxButton.Text = "Del";
+                delFxButton.Click += new System.EventHandler(BuildTarget_DelFx);
 
-                local8.Location = new Point(217, 170);
-                local8.Size = new Size(40, 23);
-                local8.Text = "Add";
-                local8.Click += new System.EventHandler(BuildTarget_AddFy);
+                addFyButton.Location = new Point(217, 170);
+                addFyButton.Size = new Size(40, 23);
+                addFyButton.Text = "Add";
+                addFyButton.Click += new System.EventHandler(BuildTarget_AddFy);
 
-                local9.Location = new Point(217, 195);
-                local9.Size = new Size(40, 23);
-                local9.Text = "Del";
-                local9.Click += new System.EventHandler(BuildTarget_DelFy);
+                delFyButton.Location = new Point(217, 195);
+                delFyButton.Size = new Size(40, 23);
+                delFyButton.Text = "Del";
+                delFyButton.Click += new System.EventHandler(BuildTarget_DelFy);
 
-                local10.Location = new Point(5, 257);
-                local10.Size = new Size(120, 23);
-                local10.Text = "create new target file";
-                local10.Click += new System.EventHandler(StoreTargetFile);
+                createButton.Location = new Point(5, 257);
+                createButton.Size = new Size(120, 23);
+                createButton.Text = "create new target file";
+                createButton.Click += new System.EventHandler(StoreTargetFile);
 
-                local11.Location = new Point(130, 257);
-                local11.Size = new Size(100, 23);
-                local11.Text = "load target file";
-                local11.Click += new System.EventHandler(LoadTargetFile);
+                loadButton.Location = new Point(130, 257);
+                loadButton.Size = new Size(100, 23);
+                loadButton.Text = "load target file";
+                loadButton.Click += new System.EventHandler(LoadTargetFile);
 
                 vtbox.Location = new Point(385, 260);
                 vtbox.Size = new Size(80, 20);
@@ -1515,32 +1515,30 @@ namespace FormulaGUI{
                 target.Controls.Add(this.Files);
                 target.Controls.Add(this.FxBox);
                 target.Controls.Add(this.FyBox);
-                target.Controls.Add(local6);
-                target.Controls.Add(local7);
-                target.Controls.Add(local8);
-                target.Controls.Add(local9);
-                target.Controls.Add(local10);
-                target.Controls.Add(local11);
-                target.Controls.Add(local1);
-                target.Controls.Add(local2);
-                target.Controls.Add(local3);
-                target.Controls.Add(local4);
-                target.Controls.Add(local5);
+                target.Controls.Add(addFxButton);
+                target.Controls.Add(delFxButton);
+                target.Controls.Add(addFyButton);
+                target.Controls.Add(delFyButton);
+                target.Controls.Add(createButton);
+                target.Controls.Add(loadButton);
+                target.Controls.Add(dataFilesLabel);
+                target.Controls.Add(fxLabel);
+                target.Controls.Add(fyLabel);
+                target.Controls.Add(vtLabel);
+                target.Controls.Add(extensionLabel);
 
                 target.Controls.Add(vtbox);
                 target.Controls.Add(extension);
 
 
-                CFormulaGUIData tmpMyGUIData = MyGUIData;
-                string tmpext = tmpMyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath);
                 // Only the file name after the last backslash is listed. The full path is rebuilt
                 // elsewhere from DataPath.
-                string[] local12 = Directory.GetFiles(tmpext, extension.Text);
+                string[] paths = Directory.GetFiles(MyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath), extension.Text);
 
-                for (int k = 0; k < local12.Length; k++)
+                for (int k = 0; k < paths.Length; k++)
                 {
-                    int tmpl = local12[k].LastIndexOf("\\");
-                    Files.Items.Add(local12[k].Substring(tmpl + 1));
+                    int lastBackslash = paths[k].LastIndexOf("\\");
+                    Files.Items.Add(paths[k].Substring(lastBackslash + 1));
                 }
 
                 target.ShowDialog();
@@ -1550,17 +1548,17 @@ namespace FormulaGUI{
 
         private void ResultStepBox_SelectedIndexChanged(Object sender, EventArgs e)
         {
-            bool local1;
-            int tmpindex;
+            bool isChecked;
+            int index;
             // With CheckOnClick the checked state has already toggled when this fires, so the new
             // visibility is read from it.
-            tmpindex = Convert.ToInt32(ResultStepBox.SelectedIndex);
-            local1 = ResultStepBox.GetItemChecked(tmpindex);
+            index = Convert.ToInt32(ResultStepBox.SelectedIndex);
+            isChecked = ResultStepBox.GetItemChecked(index);
 
-            switch (tmpindex)
+            switch (index)
             {
                 case 0:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_M(1);
                     }
@@ -1571,7 +1569,7 @@ namespace FormulaGUI{
                 break;
 	          
                 case 1:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_MA(1);
                     }
@@ -1582,7 +1580,7 @@ namespace FormulaGUI{
                 break;
 
                 case 2:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_F(1);
                     }	  
@@ -1593,7 +1591,7 @@ namespace FormulaGUI{
                 break;
 
                 case 3:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_FST(1);
                     }	  
@@ -1604,7 +1602,7 @@ namespace FormulaGUI{
                 break;
 
                 case 4:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_FSL(1);
                     }	  
@@ -1615,7 +1613,7 @@ namespace FormulaGUI{
                 break;
 
                 case 5:
-                    if(local1==true)
+                    if(isChecked==true)
                     {
                         MyOpenGLPlot.Set_RANGE(1);
                     }	  
@@ -1626,7 +1624,7 @@ namespace FormulaGUI{
                 break;
 
                 case 6:
-                    if (local1==true)
+                    if (isChecked==true)
                     {
                         MyOpenGLPlot.Set_Files(1);
                     }	  
@@ -1637,7 +1635,7 @@ namespace FormulaGUI{
                 break;
 
                 case 7:
-                    if (local1 == true)
+                    if (isChecked == true)
                     {
                         MyOpenGLPlot.Set_Time(1);
                     }	  
@@ -1648,7 +1646,7 @@ namespace FormulaGUI{
                 break;
 
                 case 8:
-                    if (local1 == true)
+                    if (isChecked == true)
                     {
                         MyOpenGLPlot.Set_TargetF(1);
                     }	  
@@ -1659,7 +1657,7 @@ namespace FormulaGUI{
                 break;
 	                
                 case 9:
-                    if (local1 == true)
+                    if (isChecked == true)
                     {
                         MyOpenGLPlot.Set_TargetP(1);
                     }	  
@@ -1734,16 +1732,14 @@ namespace FormulaGUI{
 
         unsafe private void BuildTarget_Extension(Object sender, EventArgs e)
         {
-            CFormulaGUIData tmpMyGUIData = MyGUIData;
-            string tmpext = tmpMyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath);
             // Refilled when the extension box loses focus, so the list follows the new file
             // pattern.
-            string[] local1 = Directory.GetFiles(tmpext, extension.Text);
+            string[] paths = Directory.GetFiles(MyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath), extension.Text);
             Files.Items.Clear();
-            for (int k = 0; k < local1.Length; k++)
+            for (int k = 0; k < paths.Length; k++)
             {
-                int tmpl = local1[k].LastIndexOf("\\");
-                Files.Items.Add(local1[k].Substring(tmpl + 1));
+                int lastBackslash = paths[k].LastIndexOf("\\");
+                Files.Items.Add(paths[k].Substring(lastBackslash + 1));
             }
         }   // end BuildTarget_Extension
 
