@@ -1791,13 +1791,10 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
+            Color color = ColorDialog1.Color;
             // The chosen colour is passed as separate A, R, G, B bytes; a cancelled dialog
             // changes nothing.
-            MyOpenGLPlot.Set_Background(local4.A, local3.R, local2.G, local1.B);
+            MyOpenGLPlot.Set_Background(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1810,11 +1807,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_MeaForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_MeaForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1826,11 +1820,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_AdditForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_AdditForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1842,11 +1833,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_SimForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_SimForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1858,11 +1846,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_FSTForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_FSTForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1874,11 +1859,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_FSLForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_FSLForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -1890,11 +1872,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_RangeForce(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_RangeForce(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -2513,11 +2492,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_TargetF(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_TargetF(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -2529,11 +2505,8 @@ namespace FormulaGUI{
         {
             ColorDialog ColorDialog1 = new ColorDialog();
             if (ColorDialog1.ShowDialog(this) != DialogResult.OK) return;
-            Color local1 = ColorDialog1.Color;
-            Color local2 = ColorDialog1.Color;
-            Color local3 = ColorDialog1.Color;
-            Color local4 = ColorDialog1.Color;
-            MyOpenGLPlot.Set_TargetP(local4.A, local3.R, local2.G, local1.B);
+            Color color = ColorDialog1.Color;
+            MyOpenGLPlot.Set_TargetP(color.A, color.R, color.G, color.B);
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
