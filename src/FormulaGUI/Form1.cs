@@ -1885,11 +1885,11 @@ namespace FormulaGUI{
         {
             if (MyGUIData.DataLoaded != 0)
             {
-                string local1;
-                Form local2 = new Form();
+                string text;
+                Form dialog = new Form();
                 int k;
-                TextBox local3;
-                Button local4 = new Button();
+                TextBox box;
+                Button closeButton = new Button();
                 double localvalue;
                 double.TryParse(mytextBox1[currentslider].Text, out localvalue);
 
@@ -1903,87 +1903,87 @@ namespace FormulaGUI{
                     Set_islider(islider);
                 }
 
-                local2.Location = new Point(220, 112);
-                local2.Size = new Size(290, 130);
-                local2.MaximumSize = new Size(290, 370);
-                local2.MinimumSize = new Size(290, 110);
-                local2.MaximizeBox = false;
-                local2.MinimizeBox = false;
-                local2.ShowIcon = false;
-                local2.SizeGripStyle = SizeGripStyle.Hide;
-                local2.StartPosition = FormStartPosition.Manual;
-                local2.Font = MyFont;
-                local2.Text = "SelectRanges";
+                dialog.Location = new Point(220, 112);
+                dialog.Size = new Size(290, 130);
+                dialog.MaximumSize = new Size(290, 370);
+                dialog.MinimumSize = new Size(290, 110);
+                dialog.MaximizeBox = false;
+                dialog.MinimizeBox = false;
+                dialog.ShowIcon = false;
+                dialog.SizeGripStyle = SizeGripStyle.Hide;
+                dialog.StartPosition = FormStartPosition.Manual;
+                dialog.Font = MyFont;
+                dialog.Text = "SelectRanges";
 
-                local4.Location = new Point(220, 15);
-                local4.Size = new Size(50, 23);
-                local4.Text = "Close";
-                local4.DialogResult = DialogResult.OK;
+                closeButton.Location = new Point(220, 15);
+                closeButton.Size = new Size(50, 23);
+                closeButton.Text = "Close";
+                closeButton.DialogResult = DialogResult.OK;
 
                 for (k = 0; k < 3; k++)
                 {
-                    local3 = new TextBox();
-                    local3.Location = new Point(5, k * 20 + 15);
-                    local3.Size = new Size(210, 20);
+                    box = new TextBox();
+                    box.Location = new Point(5, k * 20 + 15);
+                    box.Size = new Size(210, 20);
                     switch (k)
                     {
                         case 0:
                             {
-                                int local5 = Get_islider();
-                                local1 = "Stepwidth Sensitivity    = " + local5.ToString("d2");
-                                local3.Text = local1;
+                                int stepWidth = Get_islider();
+                                text = "Stepwidth Sensitivity    = " + stepWidth.ToString("d2");
+                                box.Text = text;
                             }
                         break;
 
                         case 1:
-                            local1 = "upper bound Sensitivity = " + myToString(Get_rangemax());
-                            local3.Text = local1;
+                            text = "upper bound Sensitivity = " + myToString(Get_rangemax());
+                            box.Text = text;
                             break;
 
                         case 2:
-                            local1 = "lower bound Sensitivity = " + myToString(Get_rangemin());
-                            local3.Text = local1;
+                            text = "lower bound Sensitivity = " + myToString(Get_rangemin());
+                            box.Text = text;
                             break;
                     }   // end switch
 
-                    myrangeBox[k] = local3;
-                    local2.Controls.Add(myrangeBox[k]);   
+                    myrangeBox[k] = box;
+                    dialog.Controls.Add(myrangeBox[k]);   
                 }   // end for
 
-                local2.Controls.Add(local4);
+                dialog.Controls.Add(closeButton);
 
                 // Confirming sets setrange to 1, which keeps the entered bounds until another row
                 // is entered or Reset is used.
-                if (local2.ShowDialog()==DialogResult.OK)
+                if (dialog.ShowDialog()==DialogResult.OK)
                 {
                     setrange = 1;
                     int j;
-                    local1 = myrangeBox[0].Text;
+                    text = myrangeBox[0].Text;
                     // Each box is parsed from the text after "=". A box without "=" gives an index
                     // of -1, so the whole text is parsed. Unparsable text yields 0.
-                    j = local1.IndexOf("=");
-                    int tmpj;
-                    int.TryParse(local1.Substring(j + 1),out tmpj);
+                    j = text.IndexOf("=");
+                    int newStepWidth;
+                    int.TryParse(text.Substring(j + 1),out newStepWidth);
 
-                    Set_islider(tmpj);
+                    Set_islider(newStepWidth);
 
-                    local1 = myrangeBox[1].Text;
+                    text = myrangeBox[1].Text;
                     int s;
-                    s = local1.IndexOf("=");
-                    double tmpvalue;
-                    double.TryParse(local1.Substring(s + 1),out tmpvalue);
-                    Set_rangemax(tmpvalue);
+                    s = text.IndexOf("=");
+                    double bound;
+                    double.TryParse(text.Substring(s + 1),out bound);
+                    Set_rangemax(bound);
 
-                    local1 = myrangeBox[2].Text;
+                    text = myrangeBox[2].Text;
                     int g;
-                    g = local1.IndexOf("=");
-                    double.TryParse(local1.Substring(g + 1),out tmpvalue);
-                    Set_rangemin(tmpvalue);
+                    g = text.IndexOf("=");
+                    double.TryParse(text.Substring(g + 1),out bound);
+                    Set_rangemin(bound);
                     if (MyGUIData.DataLoaded != 0)
                     {
                         MyOpenGLPlot.Draw();
                     }
-                }   // end if local2.ShowDialog()
+                }   // end if dialog.ShowDialog()
             }   // end if (MyGUIData.DataLoaded != 0)
         }   // end Ranges_Click
 
@@ -2003,175 +2003,165 @@ namespace FormulaGUI{
 
                 if (MyGUIData.DataLoaded != 0)
                 {
-                    double local1;
-                    Form local2 = new Form();
-                    TextBox local3;
+                    double limit;
+                    Form dialog = new Form();
+                    TextBox box;
                     int i;
-                    Button local4 = new Button();
-                    local2.Location = new Point(220, 112);
-                    local2.Size = new Size(290, 260);
-                    local2.MaximumSize = new Size(290, 370);
-                    local2.MinimumSize = new Size(290, 260);
-                    local2.MaximizeBox = false;
-                    local2.MinimizeBox = false;
-                    local2.ShowIcon = false;
-                    local2.SizeGripStyle = SizeGripStyle.Hide;
-                    local2.StartPosition = FormStartPosition.Manual;
-                    local2.Font = MyFont;
-                    local2.Text = "SelectRanges";
+                    Button closeButton = new Button();
+                    dialog.Location = new Point(220, 112);
+                    dialog.Size = new Size(290, 260);
+                    dialog.MaximumSize = new Size(290, 370);
+                    dialog.MinimumSize = new Size(290, 260);
+                    dialog.MaximizeBox = false;
+                    dialog.MinimizeBox = false;
+                    dialog.ShowIcon = false;
+                    dialog.SizeGripStyle = SizeGripStyle.Hide;
+                    dialog.StartPosition = FormStartPosition.Manual;
+                    dialog.Font = MyFont;
+                    dialog.Text = "SelectRanges";
 
-                    local4.Location = new Point(220, 15);
-                    local4.Size = new Size(50, 23);
-                    local4.Text = "Close";
-                    local4.DialogResult = DialogResult.OK;
+                    closeButton.Location = new Point(220, 15);
+                    closeButton.Size = new Size(50, 23);
+                    closeButton.Text = "Close";
+                    closeButton.DialogResult = DialogResult.OK;
 
                     // The order of the ten boxes must match the indices read back after the dialog
                     // closes.
                     for (i = 0; i < 10; i++)
                     {
-                        local3 = new TextBox();
-                        local3.Location = new Point(5, i * 20 + 15);
-                        local3.Size = new Size(210, 20);
+                        box = new TextBox();
+                        box.Location = new Point(5, i * 20 + 15);
+                        box.Size = new Size(210, 20);
                         switch (i)
                         {
                             case 0:
                                 {
-                                    local1 = MyOpenGLPlot.Get_Fxmax();
-                                    string local5 = "Fxmax = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_Fxmax();
+                                    box.Text = "Fxmax = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 1:
                                 {
-                                    local1 = MyOpenGLPlot.Get_Fxmin();
-                                    string local5 = "Fxmin = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_Fxmin();
+                                    box.Text = "Fxmin = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 2:
                                 {
-                                    local1 = MyOpenGLPlot.Get_Fymax();
-                                    string local5 = "Fymax = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_Fymax();
+                                    box.Text = "Fymax = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 3:
                                 {
-                                    local1 = MyOpenGLPlot.Get_Fymin();
-                                    string local5 = "Fymin = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_Fymin();
+                                    box.Text = "Fymin = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 4:
                                 {
-                                    local1 = MyOpenGLPlot.Get_sxmax();
-                                    string local5 = "sxmax = " + local1.ToString("f4");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_sxmax();
+                                    box.Text = "sxmax = " + limit.ToString("f4");
                                 }
                             break;
 
                             case 5:
                                 {
-                                    local1 = MyOpenGLPlot.Get_sxmin();
-                                    string local5 = "sxmin = " + local1.ToString("f4");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_sxmin();
+                                    box.Text = "sxmin = " + limit.ToString("f4");
                                 }
                             break;
 
                             case 6:
                                 {
-                                    local1 = MyOpenGLPlot.Get_symax();
-                                    string local5 = "symax = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_symax();
+                                    box.Text = "symax = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 7:
                                 {
-                                    local1 = MyOpenGLPlot.Get_symin();
-                                    string local5 = "symin = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_symin();
+                                    box.Text = "symin = " + limit.ToString("f2");
                                 }
                             break;
 
                             case 8:
                                 {
-                                    local1 = MyOpenGLPlot.Get_TargetFmax();
-                                    string local5 = "TargetFmax = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_TargetFmax();
+                                    box.Text = "TargetFmax = " + limit.ToString("f2");
                                 }
                             break;
 	                        
                             case 9:
                                 {
-                                    local1 = MyOpenGLPlot.Get_TargetPmax();
-                                    string local5 = "TargetPmax = " + local1.ToString("f2");
-                                    local3.Text = local5;
+                                    limit = MyOpenGLPlot.Get_TargetPmax();
+                                    box.Text = "TargetPmax = " + limit.ToString("f2");
                                 }
                             break;
                          
                         }   // end switch
 
-                        myrangeBox[i] = local3;
-                        local2.Controls.Add(myrangeBox[i]);
+                        myrangeBox[i] = box;
+                        dialog.Controls.Add(myrangeBox[i]);
                     }   // end for
 
-                    local2.Controls.Add(local4);
+                    dialog.Controls.Add(closeButton);
 
-                    if (local2.ShowDialog() == DialogResult.OK)
+                    if (dialog.ShowDialog() == DialogResult.OK)
                     {
-                        int tmpj;
-                        string local6;
-                        local6 = myrangeBox[0].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_Fxmax(local1);
-                        local6 = myrangeBox[1].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_Fxmin(local1);
-                        local6 = myrangeBox[2].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_Fymax(local1);
-                        local6 = myrangeBox[3].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_Fymin(local1);
-                        local6 = myrangeBox[4].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_sxmax(local1);
-                        local6 = myrangeBox[5].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_sxmin(local1);
-                        local6 = myrangeBox[6].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_symax(local1);
-                        local6 = myrangeBox[7].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_symin(local1);
-                        local6 = myrangeBox[8].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_TargetFmax(local1);
-                        local6 = myrangeBox[9].Text;
-                        tmpj = local6.IndexOf("=");
-                        double.TryParse(local6.Substring(tmpj + 1), out local1);
-                        MyOpenGLPlot.Set_TargetPmax(local1);
+                        int equalsIndex;
+                        string entry;
+                        entry = myrangeBox[0].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_Fxmax(limit);
+                        entry = myrangeBox[1].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_Fxmin(limit);
+                        entry = myrangeBox[2].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_Fymax(limit);
+                        entry = myrangeBox[3].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_Fymin(limit);
+                        entry = myrangeBox[4].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_sxmax(limit);
+                        entry = myrangeBox[5].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_sxmin(limit);
+                        entry = myrangeBox[6].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_symax(limit);
+                        entry = myrangeBox[7].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_symin(limit);
+                        entry = myrangeBox[8].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_TargetFmax(limit);
+                        entry = myrangeBox[9].Text;
+                        equalsIndex = entry.IndexOf("=");
+                        double.TryParse(entry.Substring(equalsIndex + 1), out limit);
+                        MyOpenGLPlot.Set_TargetPmax(limit);
 
                         if (MyGUIData.DataLoaded != 0)
                         {
                             MyOpenGLPlot.Draw();
                         }
-                    }   // end if (local2.ShowDialog() == DialogResult.OK)
+                    }   // end if (dialog.ShowDialog() == DialogResult.OK)
                 }   // if (MyGUIData.DataLoaded != 0)
             }   // end if else
         }   // end UserScale_Click
