@@ -2185,70 +2185,69 @@ namespace FormulaGUI{
 
         private void AboutToolStrip_Click(Object sender, EventArgs e)
         {
-            Form local1 = new Form();
-            PictureBox local2;
-            Label local3;
-            Label local4;
-            Label local5;
-            Label local6;
-            local2 = new PictureBox();
+            Form dialog = new Form();
+            PictureBox logoBox;
+            Label guiVersionLabel;
+            Label formulaVersionLabel;
+            Label copyrightLabel;
+            Label infoLabel;
+            logoBox = new PictureBox();
             bool logofound = false;
             if (File.Exists("app.ico") == true)
             {
-                Bitmap local9 = new Bitmap("app.ico");
-                local2.Location = new Point(10, 20);
-                local2.Name = "pictureBox1";
-                local2.Size = new Size(40, 40);
-                local2.Image = (Image)local9;
+                Bitmap logo = new Bitmap("app.ico");
+                logoBox.Location = new Point(10, 20);
+                logoBox.Name = "pictureBox1";
+                logoBox.Size = new Size(40, 40);
+                logoBox.Image = (Image)logo;
                 logofound = true;
             }
 
-            local1.Location = new Point(220, 112);
-            local1.Size = new Size(340, 170);
-            local1.MaximumSize = new Size(340, 360);
-            local1.MinimumSize = new Size(340, 160);
-            local1.MaximizeBox = false;
-            local1.MinimizeBox = false;
-            local1.ShowIcon = false;
-            local1.SizeGripStyle = SizeGripStyle.Hide;
-            local1.StartPosition = FormStartPosition.CenterScreen;
-            local1.Font = MyFont;
-            local1.Text = "Information";
-            Color local23 = Color.LightGray;
-            local1.BackColor = local23;
+            dialog.Location = new Point(220, 112);
+            dialog.Size = new Size(340, 170);
+            dialog.MaximumSize = new Size(340, 360);
+            dialog.MinimumSize = new Size(340, 160);
+            dialog.MaximizeBox = false;
+            dialog.MinimizeBox = false;
+            dialog.ShowIcon = false;
+            dialog.SizeGripStyle = SizeGripStyle.Hide;
+            dialog.StartPosition = FormStartPosition.CenterScreen;
+            dialog.Font = MyFont;
+            dialog.Text = "Information";
+            dialog.BackColor = Color.LightGray;
 
-            local3 = new Label();
-            local3.Location = new Point(55, 15);
-            local3.Size = new Size(315, 20);
-            local3.Text = "RMOD-K Formula GUI Version 2.07 from 05.04.2021 ";
+            guiVersionLabel = new Label();
+            guiVersionLabel.Location = new Point(55, 15);
+            guiVersionLabel.Size = new Size(315, 20);
+            guiVersionLabel.Text = "RMOD-K Formula GUI Version 2.07 from 05.04.2021 ";
 
-            local4 = new Label();
-            local4.Location = new Point(55, 40);
-            local4.Size = new Size(255, 20);
-            local4.Text = "RMOD-K FormulaVersion 2.07 from 05.04.2021 ";
+            formulaVersionLabel = new Label();
+            formulaVersionLabel.Location = new Point(55, 40);
+            formulaVersionLabel.Size = new Size(255, 20);
+            formulaVersionLabel.Text = "RMOD-K FormulaVersion 2.07 from 05.04.2021 ";
 
-            local5 = new Label();
-            local5.Location = new Point(55, 65);
-            local5.Size = new Size(255, 20);
-            local5.Text = "Copyright ZALVAVIA Dynamics 05.04.2021 ";
+            copyrightLabel = new Label();
+            copyrightLabel.Location = new Point(55, 65);
+            copyrightLabel.Size = new Size(255, 20);
+            copyrightLabel.Text = "Copyright ZALVAVIA Dynamics 05.04.2021 ";
 
-            local6 = new Label();
-            local6.Location = new Point(55, 90);
-            local6.Size = new Size(255, 20);
-            local6.Text = "Further Information www.product-site.example";
+            infoLabel = new Label();
+            infoLabel.Location = new Point(55, 90);
+            infoLabel.Size = new Size(255, 20);
+            infoLabel.Text = "Further Information www.product-site.example";
 
-            local1.Controls.Add(local3);
-            local1.Controls.Add(local4);
-            local1.Controls.Add(local5);
-            local1.Controls.Add(local6);
+            dialog.Controls.Add(guiVersionLabel);
+            dialog.Controls.Add(formulaVersionLabel);
+            dialog.Controls.Add(copyrightLabel);
+            dialog.Controls.Add(infoLabel);
             if (logofound == true)
             {
-                local1.Controls.Add(local2);
+                dialog.Controls.Add(logoBox);
             }
 
-            local1.ShowDialog();
-            local1.Dispose();
-            if (local2.Image != null) local2.Image.Dispose();
+            dialog.ShowDialog();
+            dialog.Dispose();
+            if (logoBox.Image != null) logoBox.Image.Dispose();
             if (MyGUIData.DataLoaded != 0)
             {
                 MyOpenGLPlot.Draw();
@@ -2266,10 +2265,7 @@ namespace FormulaGUI{
         {
             FolderBrowserDialogBox = new FolderBrowserDialog();
 
-            FolderBrowserDialog tmpFolderBrowserDialogBox = FolderBrowserDialogBox;
-            sbyte* tmpDir = MyGUIData.MyRun->DataPath;
-            string tmpstr = MyGUIData.ConvertCharToString(tmpDir);
-            tmpFolderBrowserDialogBox.SelectedPath = tmpstr;
+            FolderBrowserDialogBox.SelectedPath = MyGUIData.ConvertCharToString(MyGUIData.MyRun->DataPath);
             if (FolderBrowserDialogBox.ShowDialog() == DialogResult.OK)
             {
                 MyGUIData.Optipath = FolderBrowserDialogBox.SelectedPath;
@@ -2383,11 +2379,11 @@ namespace FormulaGUI{
 
             System.Data.DataTable dtbl = new System.Data.DataTable();
             RowNumber = Get_RowNumber();
-            int tmpColNumber = Get_ColumnNumber();
-            ColumnNumber = tmpColNumber;
+            int columnCount = Get_ColumnNumber();
+            ColumnNumber = columnCount;
             // Six columns, named in this order. Table_CellValueChanged maps column indices 0..5
             // back to the same fields.
-            columns = new string[tmpColNumber];
+            columns = new string[columnCount];
             columns[0] = "wheel load [N]";
             columns[1] = "slip max   [%]";
             columns[2] = "yaw  max   [deg]";
@@ -2465,16 +2461,16 @@ namespace FormulaGUI{
 
         private void MainWindowSizeChange(Object sender, EventArgs e)
         {
-            int local1;
+            int height;
             // Mono's AutoScale resizes the form before the constructor has made the plot.
             if (MyOpenGLPlot == null) return;
             // With the reference size of 1400 by 900, this gives an 800 by 800 GL window.
-            int local2 = (int)(theWidth * 800.0 / 1400.0);
-            local1 = (int)(theHeight * 800.0 / 900.0);
+            int width = (int)(theWidth * 800.0 / 1400.0);
+            height = (int)(theHeight * 800.0 / 900.0);
 
             // The GL window is recreated at every resize instead of being resized in place.
             MyOpenGLPlot.DestroyGLWindow();
-            MyOpenGLPlot.CreateGLWindow(local2, local1);
+            MyOpenGLPlot.CreateGLWindow(width, height);
         }  // end  MainWindowSizeChange
 
 
@@ -2506,40 +2502,40 @@ namespace FormulaGUI{
 
         unsafe void Table_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            DataGridView local1 = (DataGridView)sender;
-            int local5;
-            string local9;
-            local5 = local1.CurrentCellAddress.X;
+            DataGridView table = (DataGridView)sender;
+            int column;
+            string text;
+            column = table.CurrentCellAddress.X;
             // The load case is the edited row's place in the table, which a sorted view no longer
             // shows in order.
-            int local6 = ((DataTable)local1.DataSource).Rows.IndexOf(((DataRowView)local1.CurrentRow.DataBoundItem).Row);
-            local9 = local1.CurrentCell.Value.ToString();
+            int loadCase = ((DataTable)table.DataSource).Rows.IndexOf(((DataRowView)table.CurrentRow.DataBoundItem).Row);
+            text = table.CurrentCell.Value.ToString();
             // The edited text gets the culture's decimal separator before conversion, matching the
             // parameter fields; text that is no number changes nothing. Row i of kmax and amax
             // writes element i*500.
-            local9 = local9.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            double local10;
-            if (!double.TryParse(local9, out local10)) return;
+            text = text.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            double value;
+            if (!double.TryParse(text, out value)) return;
 
-            switch (local5)
+            switch (column)
             {
                 case 0:
-                    MyGUIData.MyMF->Fz[local6] = local10;
+                    MyGUIData.MyMF->Fz[loadCase] = value;
                     break;
                 case 1:
-                    MyGUIData.MyMF->kmax[local6 * 500] = local10;
+                    MyGUIData.MyMF->kmax[loadCase * 500] = value;
                     break;
                 case 2:
-                    MyGUIData.MyMF->amax[local6 * 500] = local10;
+                    MyGUIData.MyMF->amax[loadCase * 500] = value;
                     break;
                 case 3:
-                    MyGUIData.MyMF->gmax[local6] = local10;
+                    MyGUIData.MyMF->gmax[loadCase] = value;
                     break;
                 case 4:
-                    MyGUIData.MyMF->nmax[local6] = (int)local10;
+                    MyGUIData.MyMF->nmax[loadCase] = (int)value;
                     break;
                 case 5:
-                    MyGUIData.MyMF->compute[local6] = (int)local10;
+                    MyGUIData.MyMF->compute[loadCase] = (int)value;
                     break;
             }   // end switch
         }   // end Table_CellValueChanged
