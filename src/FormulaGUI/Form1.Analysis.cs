@@ -166,28 +166,28 @@ namespace FormulaGUI
         // A dialog with the list and a Close button, in the manner of SelectResults_Click.
         private void ShowResults(string title, ListBox list)
         {
-            Form local1 = new Form();
-            Button local2 = new Button();
-            local1.Location = new Point(220, 112);
-            local1.Size = new Size(620, 330);
-            local1.MaximizeBox = false;
-            local1.MinimizeBox = false;
-            local1.ShowIcon = false;
-            local1.StartPosition = FormStartPosition.Manual;
-            local1.Font = MyFont;
-            local1.Text = title;
+            Form dialog = new Form();
+            Button closeButton = new Button();
+            dialog.Location = new Point(220, 112);
+            dialog.Size = new Size(620, 330);
+            dialog.MaximizeBox = false;
+            dialog.MinimizeBox = false;
+            dialog.ShowIcon = false;
+            dialog.StartPosition = FormStartPosition.Manual;
+            dialog.Font = MyFont;
+            dialog.Text = title;
 
             list.Location = new Point(5, 15);
             list.Size = new Size(530, 270);
 
-            local2.Location = new Point(550, 15);
-            local2.Size = new Size(50, 23);
-            local2.Text = "Close";
-            local2.DialogResult = DialogResult.OK;
+            closeButton.Location = new Point(550, 15);
+            closeButton.Size = new Size(50, 23);
+            closeButton.Text = "Close";
+            closeButton.DialogResult = DialogResult.OK;
 
-            local1.Controls.Add(list);
-            local1.Controls.Add(local2);
-            local1.ShowDialog();
+            dialog.Controls.Add(list);
+            dialog.Controls.Add(closeButton);
+            dialog.ShowDialog();
         }
     }
 }
