@@ -8,22 +8,22 @@ namespace FormulaGUI
     {
         unsafe private void curveLinesWidthToolStripMenuItem_Click(Object sender, EventArgs e)
         {
-            Form local1 = new Form();
-            Button local2 = new Button();
-            local1.Location = new Point(220, 112);
-            local1.Size = new Size(290, 230);
-            local1.MaximizeBox = false;
-            local1.MinimizeBox = false;
-            local1.ShowIcon = false;
-            local1.SizeGripStyle = SizeGripStyle.Hide;
-            local1.StartPosition = FormStartPosition.Manual;
-            local1.Font = MyFont;
-            local1.Text = "LineProperties";
+            Form dialog = new Form();
+            Button closeButton = new Button();
+            dialog.Location = new Point(220, 112);
+            dialog.Size = new Size(290, 230);
+            dialog.MaximizeBox = false;
+            dialog.MinimizeBox = false;
+            dialog.ShowIcon = false;
+            dialog.SizeGripStyle = SizeGripStyle.Hide;
+            dialog.StartPosition = FormStartPosition.Manual;
+            dialog.Font = MyFont;
+            dialog.Text = "LineProperties";
 
-            local2.Location = new Point(220, 15);
-            local2.Size = new Size(50, 23);
-            local2.Text = "Close";
-            local2.DialogResult = DialogResult.OK;
+            closeButton.Location = new Point(220, 15);
+            closeButton.Size = new Size(50, 23);
+            closeButton.Text = "Close";
+            closeButton.DialogResult = DialogResult.OK;
 
             // The boxes follow Set_LineWidth's parameters, which numericUpDownTextChanged passes
             // in box order.
@@ -35,10 +35,10 @@ namespace FormulaGUI
             MyOpenGLPlot.Get_LineWidth(w, w + 1, w + 2, w + 3, w + 4, w + 5, w + 6, w + 7);
             for (int k = 0; k < 8; k++)
             {
-                Label local3 = new Label();
-                local3.Location = new Point(5, k * 20 + 17);
-                local3.Size = new Size(130, 18);
-                local3.Text = names[k];
+                Label label = new Label();
+                label.Location = new Point(5, k * 20 + 17);
+                label.Size = new Size(130, 18);
+                label.Text = names[k];
                 // The boxes are the form's own and live on from one dialog to the next: the
                 // handler is taken off while the value is set and added once.
                 boxes[k].ValueChanged -= new System.EventHandler(numericUpDownTextChanged);
@@ -48,11 +48,11 @@ namespace FormulaGUI
                 boxes[k].ValueChanged += new System.EventHandler(numericUpDownTextChanged);
                 boxes[k].Location = new Point(140, k * 20 + 15);
                 boxes[k].Size = new Size(70, 20);
-                local1.Controls.Add(local3);
-                local1.Controls.Add(boxes[k]);
+                dialog.Controls.Add(label);
+                dialog.Controls.Add(boxes[k]);
             }
-            local1.Controls.Add(local2);
-            local1.ShowDialog();
+            dialog.Controls.Add(closeButton);
+            dialog.ShowDialog();
         }
     }
 }
