@@ -153,6 +153,9 @@ public unsafe class PlotTests
 			Plot.Set_M(1);
 			Plot.Set_MA(0);
 			Plot.Set_MeainfoA(0);
+			// files lives on this test's stack: the plot goes back to the lasting arrays.
+			Plot.Set_MeainfoN(info);
+			Plot.Set_MeainfoD(info + 1);
 		});
 		// Halfway from (0, 300) to (1, 1000) in Fx, from (0, -200) to (1, -1500) in Fy.
 		Assert.True(Near(picture, Where(0.5, 0, 2, 650, -1000, 1000, true), blue));
